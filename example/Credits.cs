@@ -1,0 +1,9 @@
+using UnityEngine;
+
+// Scene 2: the credits.
+public static class Credits
+{
+    public static void Build()
+    {
+    }
+}
