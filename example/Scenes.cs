@@ -15,6 +15,8 @@ public static class Scenes
         Add(0, "Title", Title.Build);
         Add(1, "Dungeon", Dungeon.Build);
         Add(2, "Credits", Credits.Build);
+        Add(3, "RG V0.1", Prototypes.BuildRoomGrid);
+        Add(4, "RG V0.2", Prototypes.BuildOverworld);
     }
 
     public static void Add(int index, string name, Action build)
