@@ -37,6 +37,12 @@ public static class Program
         string shown = null;
         for (int f = 1; f <= frames && !Host.QuitRequested; f++)
         {
+            foreach (var p in presses)
+            {
+                if (p.frame == f) { Host.Press(p.key); Console.WriteLine($"[{f,5}] press {p.key}"); }
+                if (p.frame + p.hold == f) Host.Release(p.key);
+            }
+            Host.Frame();
             string now = SceneManager.GetActiveScene().name;
             if (now != shown)
             {
@@ -45,12 +51,6 @@ public static class Program
                 Console.WriteLine($"[{f,5}] scene {SceneManager.GetActiveScene().buildIndex} \"{now}\" loaded");
                 foreach (var d in Scenes.Describe.ToArray()) Console.WriteLine("        " + d());
             }
-            foreach (var p in presses)
-            {
-                if (p.frame == f) { Host.Press(p.key); Console.WriteLine($"[{f,5}] press {p.key}"); }
-                if (p.frame + p.hold == f) Host.Release(p.key);
-            }
-            Host.Frame();
             foreach (var (label, value) in Scenes.Watches.ToArray())
             {
                 string v;

@@ -5,6 +5,7 @@ public static class Title
 {
     public static void Build()
     {
+        Dungeon.TitleRoom();
         GameObject title = Kit.Obj("TitleScreen");
         GameObject screenFade = Kit.Obj("ScreenFade", title.transform);
         Kit.Sprite(screenFade);

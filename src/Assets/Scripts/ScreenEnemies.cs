@@ -34,7 +34,7 @@ public class ScreenEnemies : MonoBehaviour
         } 
         else if (worldGen.GetJumpBiome() == "Volcano")
         {
-            colorMappings[21].prefab = colorMappings[7].prefab;
+            colorMappings[21].prefab = colorMappings[9].prefab;
         } 
         else if (worldGen.GetJumpBiome() == "Graveyard")
         {
