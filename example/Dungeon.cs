@@ -141,6 +141,9 @@ public static class Dungeon
     {
         GameObject gate = Piece("Barrier", parent, at);
         gate.transform.rotation = Quaternion.Euler(0, 0, across ? 0 : 90);
+        // The stand-in's boxes do not turn with the object: a side gate's box is turned here.
+        BoxCollider box = gate.GetComponent<BoxCollider>();
+        if (box != null && !across) box.size = new Vector3(box.size.y, box.size.x, box.size.z);
         gate.SetActive(false);
         return gate;
     }
