@@ -1,0 +1,472 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The player's jobs, each run in scene 1 as the game builds it.
+public class PlayerTests
+{
+    static TestMovement Me => Play.Player;
+    static UIScript UI => Object.FindObjectOfType<UIScript>();
+    static AudioSource Music => Object.FindObjectOfType<MusicController>().GetComponent<AudioSource>();
+    static Vector3 Spot => Me.transform.position - Play.ScreenCentre;
+    static bool Shown(string name) { return Play.Find(name).activeSelf; }
+    static bool Now(string state) { return Me.transform.GetChild(0).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
+
+    // Items dropped on the dragon, picked up on the next step.
+    static void Give(params string[] items)
+    {
+        foreach (string item in items) { Play.Spawn(item, Spot.x, Spot.y); Host.Frame(); }
+    }
+
+    static void Hold(KeyCode key, float seconds)
+    {
+        Host.Press(key);
+        Host.Seconds(seconds);
+        Host.Release(key);
+        Host.Frame();
+    }
+
+    // Long waits in coarse frames: only timers run meanwhile.
+    static void Wait(float seconds)
+    {
+        Host.FrameLength = 0.1f;
+        try { Host.Seconds(seconds); } finally { Host.FrameLength = 1f / 60f; }
+    }
+
+    static GameObject Foe(float x, float y)
+    {
+        GameObject foe = Kit.Obj("Foe", Play.OnScreen<ScreenEnemies>().transform, Play.ScreenCentre + new Vector3(x, y, 0), "Enemy");
+        Kit.Box(foe, 1f, 1f, true);
+        return foe;
+    }
+
+    static void Die()
+    {
+        Host.Seconds(0.9f);
+        while (UI.GetHealth() > 0) UI.TakeDamage();
+        Wait(2f);
+    }
+
+    [Fact]
+    public void WalksFacingItsWayUntilAWallStopsIt()
+    {
+        Play.Start(1);
+        Play.ClearTiles();
+        float x = Me.transform.position.x;
+        Play.Spawn("Wall", 3, 0);
+        Hold(KeyCode.RightArrow, 0.3f);
+        Assert.True(Now("PlayerMoveRight"));
+        Assert.Equal(x + 4 * 0.3f, Me.transform.position.x, 1);
+        Hold(KeyCode.RightArrow, 1f);
+        Assert.Equal(x + 3 - (0.5f + 1f / 3), Me.transform.position.x, 3);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void BreathesFireWithTheFireMedalAndOneFireballAtATimeWithTheRangedMedal()
+    {
+        Play.Start(1);
+        Play.ClearTiles();
+        Host.Tap(KeyCode.Space);
+        Assert.False(Shown("DragonFireDown"));
+        Give("FireMedal");
+        Host.Tap(KeyCode.Space);
+        Assert.True(Shown("DragonFireDown"));
+        Assert.Null(Play.Find("Fireball(Clone)"));
+        Host.Seconds(1.1f);
+        Assert.False(Shown("DragonFireDown"));
+
+        Give("RangedMedal");
+        Host.Tap(KeyCode.Space);
+        GameObject ball = Play.Find("Fireball(Clone)");
+        float y = ball.transform.position.y;
+        Host.Seconds(1.1f);
+        Assert.Equal(y - 2 * 1.1f, ball.transform.position.y, 1);
+        Host.Tap(KeyCode.Space);
+        Assert.True(Shown("DragonFireDown"));
+        Assert.Single(Host.Objects(), g => g.name == "Fireball(Clone)");
+        Play.Clean();
+    }
+
+    [Fact]
+    public void JumpsWithTheWaterMedalOverWaterFromItsEdgeAndIntoADugGrave()
+    {
+        Play.Start(1);
+        Play.ClearTiles();
+        Play.Spawn("Water", 2, 0);
+        Host.Tap(KeyCode.Z);
+        Assert.False(Me.IsJumping());
+        Give("WaterMedal");
+        Hold(KeyCode.RightArrow, 0.6f);
+        Assert.Equal(2 - (0.5f + 1f / 3), Spot.x, 3);
+
+        Host.Tap(KeyCode.Z);
+        Host.Frames(10);
+        Assert.True(Me.IsJumping());
+        Assert.True(Me.transform.GetChild(0).localPosition.y > 0.3f);
+        Host.Seconds(0.5f);
+        Assert.False(Me.IsJumping());
+        Assert.True(Spot.x > 2.8f);
+        Assert.Equal(6, UI.GetHealth());
+
+        GameObject grave = Play.Spawn("DugGrave", 4, 0);
+        Host.Tap(KeyCode.Z);
+        Host.Seconds(0.3f);
+        Assert.True(Me.IsInGrave());
+        Assert.True(Now("DragonEyesRight"));
+        Assert.Equal(grave.transform.position.x, Me.transform.position.x, 3);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void WindPushesQuicksandSlowsAndIceSlidesToTheWall()
+    {
+        Play.Start(1);
+        Play.ClearTiles();
+        float y = Me.transform.position.y;
+        Me.WindBlowing("Gust", "Up");
+        Host.Seconds(0.25f);
+        Me.WindBlowing("Calm", "Up");
+        Host.Frame();
+        Assert.Equal(y + 1, Me.transform.position.y, 1);
+
+        Play.Spawn("Quicksand", Spot.x, Spot.y);
+        Host.Press(KeyCode.LeftArrow);
+        Host.Frames(2);
+        float x = Me.transform.position.x;
+        Host.Frames(12);
+        Host.Release(KeyCode.LeftArrow);
+        Assert.Equal(x - 2 * 12 / 60f, Me.transform.position.x, 3);
+
+        for (int i = 1; i < 5; i++) Play.Spawn("Ice", i, Spot.y);
+        Play.Spawn("Wall", 5, Spot.y);
+        Hold(KeyCode.RightArrow, 0.5f);
+        Assert.Equal("Right", Me.IsSliding());
+        Host.Seconds(1.2f);
+        Assert.Equal(5 - (0.5f + 1f / 3), Spot.x, 3);
+        Assert.Equal("false", Me.IsSliding());
+        Play.Clean();
+    }
+
+    [Fact]
+    public void DrowningRespawnsAtTheJumpStartOrAfterACrackAtTheScreenEntranceWithOneDamage()
+    {
+        Play.Start(1);
+        Play.ClearTiles();
+        Vector3 entrance = Me.transform.position;
+        Play.Spawn("Water", 2, 0);
+        Play.Spawn("Water", 3, 0);
+        Give("WaterMedal");
+        Hold(KeyCode.RightArrow, 0.6f);
+        Vector3 edge = Me.transform.position;
+        Host.Tap(KeyCode.Z);
+        Host.Seconds(0.6f);
+        Assert.Equal(0f, Me.transform.GetChild(0).GetComponent<SpriteRenderer>().color.a);
+        Host.Seconds(1.5f);
+        Assert.Equal(edge, Me.transform.position);
+        Assert.Equal(5, UI.GetHealth());
+        Assert.True(Me.IsInvuln());
+
+        Play.Spawn("Crack", edge.x - Play.ScreenCentre.x, 0);
+        Host.Seconds(1.1f);
+        Host.Tap(KeyCode.Z);
+        Host.Seconds(2.1f);
+        Assert.Equal(entrance, Me.transform.position);
+        Assert.Equal(4, UI.GetHealth());
+        Play.Clean();
+    }
+
+    [Fact]
+    public void HurtKnocksBackAndBlinksLowHealthPulsesAndDeathFaintsIntoTheGameOverMenu()
+    {
+        Play.Start(1);
+        Host.Seconds(0.9f);
+        Play.ClearTiles();
+        float x = Me.transform.position.x;
+        GameObject foe = Foe(0.8f, 0);
+        Host.Frames(2);
+        Assert.Equal(5, UI.GetHealth());
+        Assert.True(Now("DragonHurtDown"));
+        Host.Seconds(0.15f);
+        Assert.True(Me.transform.position.x < x - 0.3f);
+        Assert.Equal(new Color(1f, 0.75f, 0.75f, 0.75f), Me.transform.GetChild(0).GetComponent<SpriteRenderer>().color);
+        Host.Seconds(0.8f);
+        Assert.True(Me.IsInvuln());
+        Host.Seconds(0.3f);
+        Assert.False(Me.IsInvuln());
+        Assert.Equal(5, UI.GetHealth());
+        Object.Destroy(foe);
+
+        while (UI.GetHealth() > 1) UI.TakeDamage();
+        Host.Seconds(0.2f);
+        SpriteRenderer look = Me.transform.GetChild(0).GetComponent<SpriteRenderer>();
+        float blue = look.color.b;
+        Host.Seconds(0.2f);
+        Assert.True(blue < 1f && look.color.b != blue);
+
+        UI.TakeDamage();
+        Host.Frame();
+        Assert.True(Now("DragonFaint"));
+        Assert.True(Shown("DeathAudio"));
+        Assert.False(Shown("GameOverMenu"));
+        Wait(2f);
+        Assert.True(Now("DragonDown"));
+        Assert.Equal((Vector2)Camera.main.transform.position + new Vector2(1.3f, 1f), (Vector2)Me.transform.position);
+        Assert.True(Shown("GameOverMenu"));
+        Assert.Equal("GameOver", Music.clip.name);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void PausesWithPOrEscapeAndThePauseMenuResumesRestartsQuitsOrGoesToTheTitle()
+    {
+        Play.Start(1);
+        Host.Tap(KeyCode.P);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(AudioListener.pause);
+        Assert.True(Shown("PauseMenu"));
+        Host.Tap(KeyCode.P);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Shown("PauseMenu"));
+
+        Host.Tap(KeyCode.Escape);
+        Host.Tap(KeyCode.Return);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(AudioListener.pause);
+        Assert.False(Shown("PauseMenu"));
+
+        Host.Tap(KeyCode.Escape);
+        Host.Tap(KeyCode.UpArrow);
+        Assert.Equal(-2f, Play.Find("PauseMenu").transform.GetChild(0).localPosition.y);
+        Host.Tap(KeyCode.Return);
+        Assert.True(Host.QuitRequested);
+
+        TestMovement before = Me;
+        ProgressManager progress = ProgressManager.Instance;
+        Host.Tap(KeyCode.DownArrow);
+        Host.Tap(KeyCode.DownArrow);
+        Host.Tap(KeyCode.Return);
+        Assert.True(before == null && progress == null);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(1f, Time.timeScale);
+
+        Host.Frame();
+        Host.Tap(KeyCode.Escape);
+        Host.Tap(KeyCode.S);
+        Host.Tap(KeyCode.S);
+        Host.Tap(KeyCode.Space);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void TheGameOverMenuRetriesQuitsOrGoesToTheTitle()
+    {
+        Play.Start(1);
+        ProgressManager.Instance.LevelComplete();
+        Die();
+        Host.Tap(KeyCode.Return);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(1, ProgressManager.Instance.CurrentLevel());
+        Assert.Equal("MainTheme", Music.clip.name);
+
+        Die();
+        Host.Tap(KeyCode.UpArrow);
+        Host.Tap(KeyCode.Return);
+        Assert.True(Host.QuitRequested);
+        Host.Tap(KeyCode.W);
+        Host.Tap(KeyCode.Z);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Play.Clean();
+    }
+
+    // As if the dragon walked onto the Win screen once the level's iris opened: the camera on the egg's screen, the dragon on the egg.
+    static void Hatch()
+    {
+        Wait(1f);
+        Transform egg = Play.Find("DragonEgg(Clone)").transform;
+        Camera.main.transform.position = egg.parent.position + new Vector3(-1.3f, 0, -20);
+        Me.transform.position = egg.position;
+        Host.Frames(2);
+    }
+
+    [Fact]
+    public void TheEggWinsEachLevelWithFewerBiomesAndAfterLevelThreeTheCreditsReturnToTheTitle()
+    {
+        Play.Start(1);
+        Hatch();
+        Assert.True(Now("DragonWin"));
+        Assert.Equal("EggGet", Music.clip.name);
+        Assert.Equal(Me.transform.position + new Vector3(0, 1, 0), Play.Find("DragonEgg(Clone)").transform.position);
+        Wait(2.5f);
+        Assert.Equal(2, ProgressManager.Instance.CurrentLevel());
+        Assert.Single(ProgressManager.Instance.GetRemainingFireBiomes());
+        Assert.Single(ProgressManager.Instance.GetRemainingJumpBiomes());
+        Assert.Single(ProgressManager.Instance.GetRemainingStartBiomes());
+
+        Hatch();
+        Wait(2.5f);
+        Assert.Equal(3, ProgressManager.Instance.CurrentLevel());
+        Hatch();
+        Wait(1.5f);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.True(Play.Find("HUDFade").GetComponent<SpriteRenderer>().color.a > 0.5f);
+        Assert.Equal((Vector2)Me.transform.position, (Vector2)Camera.main.transform.position);
+        Wait(1.1f);
+
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Host.Tap(KeyCode.Space);
+        Wait(1.5f);
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Wait(3f);
+        Host.Tap(KeyCode.Space);
+        Host.Seconds(1.1f);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void HeartsShowHealthMedalsStayAcrossLevelsThunderPiecesMakeTheMedalAndHeartsDrop()
+    {
+        Play.Start(1);
+        Play.ClearTiles();
+        UI.TakeDamage();
+        Host.Frame();
+        Assert.True(Shown("Heart4"));
+        Assert.False(Shown("Heart5"));
+        Assert.False(Shown("ShieldHeart0"));
+
+        Give("FireMedal", "SwordMedal", "HeartMedal", "Thunder3A", "Thunder3B");
+        Assert.True(Shown("FireMedalUI") && Shown("SwordMedalUI"));
+        Assert.Equal(8, UI.GetHealth());
+        Assert.True(Shown("ShieldHeart0") && Shown("Heart7"));
+        Assert.True(Shown("UIThunder3A") && Shown("UIThunder3B"));
+        Assert.False(UI.BossAccess());
+        Give("Thunder3C");
+        Assert.True(UI.BossAccess() && Shown("ThunderMedalUI"));
+        Assert.False(Shown("UIThunder3A") || Shown("UIThunder3C"));
+        UI.ShatterMedal();
+        Assert.False(Shown("ThunderMedalUI"));
+        Assert.True(Shown("Shatter2"));
+
+        GameObject poog = Play.Spawn("Poog", 3, 2);
+        for (int i = 0; i < 10; i++) UI.DropHeart(poog);
+        Assert.Contains(Host.Objects(), g => g.name == "HeartDrop(Clone)" && g.transform.parent == poog.transform.parent);
+
+        ProgressManager.Instance.LevelComplete();
+        SceneManager.LoadScene(1);
+        Host.Frames(2);
+        Assert.Equal(2, UI.GetStrength());
+        Assert.Equal(8, UI.GetMaxHealth());
+        Assert.True(Shown("FireMedalUI") && Shown("WaterMedalUI") && Shown("SwordMedalUI") && Shown("ShieldHeart0"));
+        Assert.False(Shown("ThunderMedalUI") || Shown("RangedMedalUI"));
+        Play.Clean();
+    }
+
+    [Fact]
+    public void TheFairyHealsOnItsScreenAndTakingItsMedalRemovesTheHeartMedal()
+    {
+        Play.Start(1);
+        Host.Frame();
+        UI.TakeDamage();
+        UI.TakeDamage();
+        FairyHeal fairy = Resources.FindObjectsOfTypeAll<FairyHeal>()[0];
+        Camera.main.transform.position = fairy.transform.parent.position + new Vector3(-1.3f, 0, -20);
+        Me.transform.position = fairy.transform.parent.position + new Vector3(0, -2, 0);
+        Host.Frames(2);
+        Assert.Equal(6, UI.GetHealth());
+        GameObject hearts = Play.Find("FairyHearts(Clone)");
+        Host.Frame();
+        Assert.Equal((Vector2)Me.transform.position, (Vector2)hearts.transform.position);
+        Wait(2.1f);
+        Assert.True(hearts == null);
+
+        GameObject medal = Object.FindObjectOfType<FireUpgrades>().gameObject;
+        string icon = medal.name.Replace("(Clone)", "UI");
+        Me.transform.position = medal.transform.position;
+        Host.Frame();
+        Assert.True(medal == null && GameObject.Find("HeartMedal(Clone)") == null);
+        Assert.True(Shown(icon));
+        Assert.True(Play.Find("MedalSFX").GetComponent<AudioSource>().isPlaying);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void AHeartDropHealsOnPickupBlinksThenDespawnsOrGoesWithTheScreen()
+    {
+        Play.Start(1);
+        Play.ClearTiles();
+        UI.TakeDamage();
+        Play.Spawn("HeartDrop", 2, 0);
+        GameObject left = Play.Spawn("HeartDrop", -3, 2);
+        Hold(KeyCode.RightArrow, 0.4f);
+        Assert.Equal(6, UI.GetHealth());
+        Assert.Single(Host.Objects(), g => g.name == "HeartDrop");
+        Assert.True(Play.Find("HeartSFX").GetComponent<AudioSource>().isPlaying);
+
+        Renderer look = left.GetComponent<Renderer>();
+        Wait(4.4f);
+        Assert.True(look.enabled);
+        Wait(0.3f);
+        Assert.False(look.enabled);
+        Wait(0.6f);
+        Assert.True(look.enabled);
+        Wait(4.5f);
+        Assert.True(left == null);
+
+        GameObject other = Play.Spawn("HeartDrop", -3, 2);
+        Host.Frame();
+        Camera.main.transform.position += new Vector3(17, 0, 0);
+        Host.Frame();
+        Assert.True(other == null);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void MusicFadesInSwitchesToTheBossAndTheEggJingleEndsTheLevel()
+    {
+        Play.Start(1);
+        Assert.Equal("MainTheme", Music.clip.name);
+        Assert.Equal(0f, Music.volume);
+        Wait(2f);
+        Assert.Equal(0.5f, Music.volume, 1);
+        Wait(2.1f);
+        Assert.Equal(1f, Music.volume);
+
+        MusicController music = Object.FindObjectOfType<MusicController>();
+        music.BossMusic();
+        Host.Frame();
+        Assert.Equal("BossFight", Music.clip.name);
+        Assert.True(Music.isPlaying);
+        music.EggMusic();
+        Host.Frame();
+        Assert.Equal("EggGet", Music.clip.name);
+        Assert.False(Music.loop);
+        Wait(2.1f);
+        Assert.Null(Music.clip);
+        float x = Me.transform.position.x;
+        Hold(KeyCode.RightArrow, 0.2f);
+        Assert.Equal(x, Me.transform.position.x);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void AnExplosionSoundOutlivesWhatMadeItThenRemovesItself()
+    {
+        Play.Start(1);
+        GameObject poog = Play.Spawn("Poog", 2, 0);
+        GameObject sfx = Object.Instantiate(Prefabs.Get("ExplosionSFX"), poog.transform.position, Quaternion.identity, poog.transform);
+        Object.Destroy(poog);
+        Host.Frame();
+        Assert.Null(sfx.transform.parent);
+        Assert.True(sfx.GetComponent<AudioSource>().isPlaying);
+        Host.Tap(KeyCode.P);
+        Host.Seconds(1.1f);
+        Assert.True(sfx != null);
+        Host.Tap(KeyCode.P);
+        Host.Seconds(1.1f);
+        Assert.True(sfx == null);
+        Play.Clean();
+    }
+}
