@@ -12,6 +12,7 @@ namespace UnityEngine
         internal static List<Component> components = new List<Component>();
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static List<Component> ticking = new List<Component>();
+        internal static List<Collider> colliders = new List<Collider>();
         internal static readonly HashSet<Object> pendingDestroy = new HashSet<Object>();
         internal static bool building;
         internal static List<Component> builtComponents = new List<Component>();
@@ -24,7 +25,8 @@ namespace UnityEngine
         {
             components.Add(c);
             if (c is MonoBehaviour mb) behaviours.Add(mb);
-            if (c is Animator || c is AudioSource) ticking.Add(c);
+            if (c is Animator || c is AudioSource || c is Collider2D) ticking.Add(c);
+            if (c is Collider col) colliders.Add(col);
             structureVersion++;
         }
 
@@ -181,6 +183,7 @@ namespace UnityEngine
             components = components.Where(c => !c.destroyed).ToList();
             behaviours = behaviours.Where(c => !c.destroyed).ToList();
             ticking = ticking.Where(c => !c.destroyed).ToList();
+            colliders = colliders.Where(c => !c.destroyed).ToList();
         }
 
         internal static void Load(object scene)

@@ -88,7 +88,19 @@ namespace UnityEngine
             }
         }
         internal bool InScene => !destroyed && !transform.root.gameObject.template;
-        internal bool Live => InScene && activeInHierarchy;
+        internal bool Live
+        {
+            get
+            {
+                if (destroyed) return false;
+                Transform t = transform;
+                for (; ; t = t.parent)
+                {
+                    if (!t.gameObject.active) return false;
+                    if (t.parent == null) return !t.gameObject.template;
+                }
+            }
+        }
 
         public void SetActive(bool value)
         {
@@ -215,7 +227,8 @@ namespace UnityEngine
         }
         Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 v = localPos + localRot * new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
+            Vector3 scaled = new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
+            Vector3 v = localPos + (localRot.w == 1f ? scaled : localRot * scaled);
             return parentT == null ? v : parentT.TransformPoint(v);
         }
         Vector3 InverseTransformPoint(Vector3 world)

@@ -61,11 +61,15 @@ namespace UnityEngine
 
         internal static void Clear() { pairs.Clear(); }
 
-        static IEnumerable<(Collider c, Vector2 min, Vector2 max)> Boxes(int mask)
+        struct Box { public Collider c; public Vector2 min, max; }
+
+        static List<Box> Boxes(int mask)
         {
-            foreach (Component k in Engine.components.ToArray())
-                if (k is Collider c && !c.destroyed && c.enabledFlag && (mask & (1 << c.gameObject.layer)) != 0 && c.gameObject.Live && c.Bounds(out var min, out var max))
-                    yield return (c, min, max);
+            var list = new List<Box>();
+            foreach (Collider c in Engine.colliders)
+                if (!c.destroyed && c.enabledFlag && (mask & (1 << c.gameObject.layer)) != 0 && c.gameObject.Live && c.Bounds(out var min, out var max))
+                    list.Add(new Box { c = c, min = min, max = max });
+            return list;
         }
 
         // Entry distance of a ray into a box, or -1; a box that holds the origin is skipped.
@@ -89,13 +93,13 @@ namespace UnityEngine
         {
             hit = default;
             float best = float.MaxValue;
-            foreach (var (c, min, max) in Boxes(mask))
+            foreach (Box b in Boxes(mask))
             {
-                Vector2 lo = new Vector2(min.x - radius, min.y - radius), hi = new Vector2(max.x + radius, max.y + radius);
+                Vector2 lo = new Vector2(b.min.x - radius, b.min.y - radius), hi = new Vector2(b.max.x + radius, b.max.y + radius);
                 float t = Enter(origin, direction, lo, hi);
                 if (t < 0 || t > maxDistance + 1e-5f || t >= best) continue;
                 best = t;
-                hit = new RaycastHit { collider = c, point = origin + direction * t, distance = t };
+                hit = new RaycastHit { collider = b.c, point = origin + direction * t, distance = t };
             }
             return hit.collider != null;
         }
@@ -115,10 +119,10 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
         {
             var hits = new List<RaycastHit>();
-            foreach (var (c, min, max) in Boxes(~0))
+            foreach (Box b in Boxes(~0))
             {
-                float t = Enter(origin, direction, min, max);
-                if (t >= 0 && t <= maxDistance + 1e-5f) hits.Add(new RaycastHit { collider = c, point = origin + direction * t, distance = t });
+                float t = Enter(origin, direction, b.min, b.max);
+                if (t >= 0 && t <= maxDistance + 1e-5f) hits.Add(new RaycastHit { collider = b.c, point = origin + direction * t, distance = t });
             }
             return hits.ToArray();
         }
@@ -131,7 +135,7 @@ namespace UnityEngine
         // Enter, Stay and Exit for overlapping pairs of which one is a trigger; Stay2D for overlapping Collider2D pairs.
         internal static void TriggerPass()
         {
-            var boxes = Boxes(~0).ToList();
+            var boxes = Boxes(~0);
             var grid = new Dictionary<(int, int), List<int>>();
             for (int i = 0; i < boxes.Count; i++)
                 foreach (var cell in Cells(boxes[i].min, boxes[i].max))
@@ -140,22 +144,24 @@ namespace UnityEngine
                     l.Add(i);
                 }
             var now = new HashSet<(Component, Component)>();
+            var order = new List<(Component, Component)>();
+            var near = new Vector2(Touch, Touch);
             for (int i = 0; i < boxes.Count; i++)
             {
-                if (!boxes[i].c.isTrigger) continue;
-                var near = new Vector2(Touch, Touch);
-                foreach (var cell in Cells(boxes[i].min - near, boxes[i].max + near))
+                Box a = boxes[i];
+                if (!a.c.isTrigger) continue;
+                foreach (var cell in Cells(a.min - near, a.max + near))
                     if (grid.TryGetValue(cell, out var inCell)) foreach (int j in inCell)
                     {
-                        if (j == i || (boxes[j].c.isTrigger && j < i) || boxes[i].c.gameObject == boxes[j].c.gameObject) continue;
-                        if (!Overlap(boxes[i].min, boxes[i].max, boxes[j].min, boxes[j].max)) continue;
-                        var key = boxes[i].c.id < boxes[j].c.id ? ((Component)boxes[i].c, (Component)boxes[j].c) : (boxes[j].c, boxes[i].c);
-                        now.Add(key);
+                        Box b = boxes[j];
+                        if (j == i || (b.c.isTrigger && j < i) || a.c.gameObject == b.c.gameObject || !Overlap(a.min, a.max, b.min, b.max)) continue;
+                        var key = a.c.id < b.c.id ? ((Component)a.c, (Component)b.c) : (b.c, a.c);
+                        if (now.Add(key)) order.Add(key);
                     }
             }
             var old = pairs;
             pairs = now;
-            foreach (var (a, b) in now.OrderBy(p => p.Item1.id).ThenBy(p => p.Item2.id).ToArray())
+            foreach (var (a, b) in order)
             {
                 string m = old.Contains((a, b)) ? "OnTriggerStay" : "OnTriggerEnter";
                 Send(a, b, m); Send(b, a, m);
@@ -164,9 +170,10 @@ namespace UnityEngine
                 if (!now.Contains((a, b)) && !a.destroyed && !b.destroyed && a.gameObject.Live && b.gameObject.Live)
                 { Send(a, b, "OnTriggerExit"); Send(b, a, "OnTriggerExit"); }
 
-            var twos = Engine.components.OfType<Collider2D>().Where(c => !c.destroyed && c.enabledFlag && c.gameObject.Live).ToArray();
-            for (int i = 0; i < twos.Length; i++)
-                for (int j = i + 1; j < twos.Length; j++)
+            var twos = new List<Collider2D>();
+            foreach (Component c in Engine.ticking) if (c is Collider2D c2 && !c2.destroyed && c2.enabledFlag && c2.gameObject.Live) twos.Add(c2);
+            for (int i = 0; i < twos.Count; i++)
+                for (int j = i + 1; j < twos.Count; j++)
                 {
                     twos[i].Bounds(out var amin, out var amax); twos[j].Bounds(out var bmin, out var bmax);
                     if (twos[i].gameObject == twos[j].gameObject || !Overlap(amin, amax, bmin, bmax)) continue;
@@ -183,8 +190,9 @@ namespace UnityEngine
 
         static void Send(Component to, Component other, string message)
         {
-            foreach (Component c in to.gameObject.components.ToArray())
-                if (c is MonoBehaviour mb && !mb.destroyed && mb.awoken && to.gameObject.Live && !other.destroyed) mb.Send(message, other);
+            var list = to.gameObject.components;
+            for (int i = 0; i < list.Count; i++)
+                if (list[i] is MonoBehaviour mb && mb.Has(message) && !mb.destroyed && mb.awoken && to.gameObject.Live && !other.destroyed) mb.Send(message, other);
         }
     }
 }

@@ -162,4 +162,57 @@ public class MapTests
         Assert.Null(Play.Player);
         Play.Clean();
     }
+
+    [Fact]
+    public void ThePlayerStartsOnTheSpawnPixel()
+    {
+        Play.Start(1, 4);
+        Host.Frame();
+        int spawn = Enumerable.Range(0, 16).Single(i => Map.GetSpecialty(i) == "Spawn");
+        Assert.Equal(Play.Find("Screen" + spawn).transform.position, Play.Player.transform.position);
+    }
+
+    [Fact]
+    public void EnemiesSwitchOffAndResetAwayFromTheCameraAndComeBackOnEntry()
+    {
+        Play.Start(1, 4);
+        Host.Frame();
+        Transform enemies = Object.FindObjectsOfType<ScreenEnemies>().Select(e => e.transform).First(t => t.childCount > 0);
+        GameObject enemy = enemies.GetChild(0).gameObject;
+        Vector3 start = enemy.transform.position;
+        Assert.False(enemy.activeSelf);
+
+        Camera.main.transform.position = enemies.position + new Vector3(-1.3f, 0, -20);
+        Host.Frame();
+        Assert.True(enemy.activeSelf);
+        enemy.transform.position += new Vector3(1, 1, 0);
+
+        Camera.main.transform.position += new Vector3(17, 0, 0);
+        Host.Frame();
+        Assert.False(enemy.activeSelf);
+        Assert.Equal(start, enemy.transform.position);
+
+        Camera.main.transform.position -= new Vector3(17, 0, 0);
+        Host.Frame();
+        Assert.True(enemy.activeSelf);
+        for (int i = 0; i < 6; i++) Object.FindObjectOfType<UIScript>().TakeDamage();
+        Host.Frame();
+        Assert.False(enemy.activeSelf);
+    }
+
+    [Fact]
+    public void WalkingOntoADoorEdgeScrollsToTheNextScreen()
+    {
+        Play.Start(1, 5);
+        Host.Frame();
+        Play.ClearTiles();
+        Vector3 cam = Camera.main.transform.position;
+        Host.Press(KeyCode.LeftArrow);
+        Host.Seconds(2.2f);
+        Host.Release(KeyCode.LeftArrow);
+        Host.Seconds(2f);
+        Assert.Equal(cam + new Vector3(-17, 0, 0), Camera.main.transform.position);
+        Assert.InRange(Play.Player.transform.position.x, cam.x - 17 + 1.3f, cam.x - 17 + 1.3f + 8.5f);
+        Play.Clean();
+    }
 }
