@@ -62,13 +62,17 @@ public static class Dungeon
         foreach (var (field, layouts) in Layouts.Level) Host.Set(map, field, layouts.Select(Layout).ToArray());
         Kit.Add<BGColor>(cam, "biomeColors", BiomeColors(), "FGBlackScreen", Child(cam, "FGBlackScreen"));
 
-        for (int i = 0; i < 16; i++) Screen(i, cam);
+        Tutorial(cam);
+        var screens = new ScreenPositions[16];
+        for (int i = 0; i < 16; i++) screens[i] = Screen(i, cam);
+        Kit.Add<ScreenLoading>(Kit.Obj("ScreenLoader"), "Screens", screens);
+        TestMovement player = Object.FindObjectOfType<TestMovement>();
+        player.gameObject.AddComponent<ScreenDetection>();
 
         Scenes.Describe.Add(() => "map (col,row biome/specialty):\n" + string.Join("\n", Enumerable.Range(0, 4).Select(row =>
             "        " + string.Join(" | ", Enumerable.Range(0, 4).Select(col => Describe(map, Convert(row * 4 + col)))))));
         Scenes.Watch("camera on screen", () => ScreenAt(cam.transform.position + new Vector3(1.3f, 0, 0)));
-        TestMovement player = Object.FindObjectOfType<TestMovement>();
-        if (player != null) Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
+        Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
         Scenes.Watch("level", () => ProgressManager.Instance == null ? "-" : ProgressManager.Instance.CurrentLevel().ToString());
     }
 
@@ -84,12 +88,27 @@ public static class Dungeon
         Kit.Add<ScreenEnemies>(Kit.Obj("Enemies", screen.transform), "screenNum", 0, "colorMappings", EnemyMappings(), "nPrefab", Prefabs.Get("NoEnemy"));
     }
 
+    // The hint box over the top of the screen: BetterTutorials, after UIScript so that UIScript starts first.
+    static void Tutorial(GameObject cam)
+    {
+        GameObject box = Kit.Obj("Tutorial", cam.transform, cam.transform.position + new Vector3(1.3f, 3.5f, 20));
+        Kit.Box(box, 9f, 1.5f, true);
+        GameObject text = Kit.Obj("TutorialText", box.transform, box.transform.position);
+        text.AddComponent<TextMesh>();
+        text.AddComponent<Renderer>();
+        var borders = new[] { -4.5f, 4.5f }.Select(x => Kit.Obj("Border", box.transform, box.transform.position + new Vector3(x, 0, 0))).ToArray();
+        foreach (GameObject border in borders) Kit.Sprite(border);
+        Kit.Add<BetterTutorials>(box, "TutorialText", text, "BorderSprites", borders);
+        Scenes.Watch("hint", () => text.GetComponent<TextMesh>().color.a > 0.01f ? text.GetComponent<TextMesh>().text : "none");
+    }
+
     // Screen i (GenerateMap's quadrant index) at its column and row.
-    static void Screen(int i, GameObject cam)
+    static ScreenPositions Screen(int i, GameObject cam)
     {
         int rowMajor = Convert(i), col = rowMajor % 4, row = rowMajor / 4;
         GameObject screen = Kit.Obj("Screen" + i, null, new Vector3(17 * col, -11 * row, 0));
         Vector3 at = screen.transform.position;
+        Kit.Box(Kit.Obj("Area", screen.transform, at, "Screen"), 17f, 11f, true);
         Kit.Add<ScreenGenerator>(Kit.Obj("Tiles", screen.transform, at), "screenNum", i, "colorMappings", TileMappings());
 
         GameObject walls = Kit.Obj("Walls", screen.transform, at);
@@ -122,6 +141,7 @@ public static class Dungeon
         Edge(screen, cam, "down", new Vector3(0, -5.475f, 0), 17f, 0.05f);
         Edge(screen, cam, "left", new Vector3(-8.475f, 0, 0), 0.05f, 11f);
         Edge(screen, cam, "right", new Vector3(8.475f, 0, 0), 0.05f, 11f);
+        return new ScreenPositions { ScreenObj = screen, screenColumn = col, screenRow = row };
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -4,7 +4,7 @@ public class ScreenLoading : MonoBehaviour
 {
     [SerializeField] private ScreenPositions[] Screens;
 
-    private Vector2 curScreenPos;
+    private Vector2 curScreenPos = new Vector2(-1, -1);
 
     public void GetScreenPos(int screenX, int screenY)
     {
