@@ -108,7 +108,6 @@ public static class Dungeon
         int rowMajor = Convert(i), col = rowMajor % 4, row = rowMajor / 4;
         GameObject screen = Kit.Obj("Screen" + i, null, new Vector3(17 * col, -11 * row, 0));
         Vector3 at = screen.transform.position;
-        Kit.Box(Kit.Obj("Area", screen.transform, at, "Screen"), 17f, 11f, true);
         Kit.Add<ScreenGenerator>(Kit.Obj("Tiles", screen.transform, at), "screenNum", i, "colorMappings", TileMappings());
 
         GameObject walls = Kit.Obj("Walls", screen.transform, at);
@@ -141,6 +140,7 @@ public static class Dungeon
         Edge(screen, cam, "down", new Vector3(0, -5.475f, 0), 17f, 0.05f);
         Edge(screen, cam, "left", new Vector3(-8.475f, 0, 0), 0.05f, 11f);
         Edge(screen, cam, "right", new Vector3(8.475f, 0, 0), 0.05f, 11f);
+        Kit.Box(Kit.Obj("Area", screen.transform, at, "Screen"), 17f, 11f, true);
         return new ScreenPositions { ScreenObj = screen, screenColumn = col, screenRow = row };
     }
 
