@@ -87,7 +87,16 @@ namespace UnityEngine
                 return true;
             }
         }
-        internal bool InScene => !destroyed && !transform.root.gameObject.template;
+        internal bool InScene
+        {
+            get
+            {
+                // A clone still being made under a scene parent is outside the scene too.
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (t.gameObject.template) return false;
+                return !destroyed;
+            }
+        }
         internal bool Live
         {
             get
@@ -96,8 +105,8 @@ namespace UnityEngine
                 Transform t = transform;
                 for (; ; t = t.parent)
                 {
-                    if (!t.gameObject.active) return false;
-                    if (t.parent == null) return !t.gameObject.template;
+                    if (!t.gameObject.active || t.gameObject.template) return false;
+                    if (t.parent == null) return true;
                 }
             }
         }
