@@ -34,6 +34,17 @@ public class PlayerTests
         try { Host.Seconds(seconds); } finally { Host.FrameLength = 1f / 60f; }
     }
 
+    // As if the dragon had walked there: the screens around it on, the camera on it, the dragon at (x, y) on it.
+    static void GoTo(Transform screen, float x, float y)
+    {
+        Object.FindObjectOfType<ScreenLoading>().GetScreenPos((int)(screen.position.x / 17), (int)(screen.position.y / -11));
+        Camera.main.transform.position = screen.position + new Vector3(-1.3f, 0, -20);
+        Me.transform.position = screen.position + new Vector3(x, y, 0);
+        Host.Frames(2);
+    }
+
+    static Transform FairyScreen => Resources.FindObjectsOfTypeAll<FairyHeal>()[0].transform.parent.parent;
+
     static GameObject Foe(float x, float y)
     {
         GameObject foe = Kit.Obj("Foe", Play.OnScreen<ScreenEnemies>().transform, Play.ScreenCentre + new Vector3(x, y, 0), "Enemy");
@@ -281,14 +292,12 @@ public class PlayerTests
         Play.Clean();
     }
 
-    // As if the dragon walked onto the Win screen once the level's iris opened: the camera on the egg's screen, the dragon on the egg.
+    // The dragon on the Win screen's egg, once the level's iris opened.
     static void Hatch()
     {
         Wait(1f);
         Transform egg = Play.Find("DragonEgg(Clone)").transform;
-        Camera.main.transform.position = egg.parent.position + new Vector3(-1.3f, 0, -20);
-        Me.transform.position = egg.position;
-        Host.Frames(2);
+        GoTo(egg.parent.parent, egg.localPosition.x, egg.localPosition.y);
     }
 
     [Fact]
@@ -330,17 +339,21 @@ public class PlayerTests
     public void HeartsShowHealthMedalsStayAcrossLevelsThunderPiecesMakeTheMedalAndHeartsDrop()
     {
         Play.Start(1);
-        Play.ClearTiles();
+        Host.Frame();
         UI.TakeDamage();
         Host.Frame();
         Assert.True(Shown("Heart4"));
         Assert.False(Shown("Heart5"));
         Assert.False(Shown("ShieldHeart0"));
 
-        Give("FireMedal", "SwordMedal", "HeartMedal", "Thunder3A", "Thunder3B");
-        Assert.True(Shown("FireMedalUI") && Shown("SwordMedalUI"));
+        GoTo(FairyScreen, 0, -2);
+        Me.transform.position = Play.Find("HeartMedal(Clone)").transform.position;
+        Host.Frame();
         Assert.Equal(8, UI.GetHealth());
         Assert.True(Shown("ShieldHeart0") && Shown("Heart7"));
+        Assert.Null(Object.FindObjectOfType<FireUpgrades>());
+        Give("FireMedal", "SwordMedal", "Thunder3A", "Thunder3B");
+        Assert.True(Shown("FireMedalUI") && Shown("SwordMedalUI"));
         Assert.True(Shown("UIThunder3A") && Shown("UIThunder3B"));
         Assert.False(UI.BossAccess());
         Give("Thunder3C");
@@ -371,10 +384,7 @@ public class PlayerTests
         Host.Frame();
         UI.TakeDamage();
         UI.TakeDamage();
-        FairyHeal fairy = Resources.FindObjectsOfTypeAll<FairyHeal>()[0];
-        Camera.main.transform.position = fairy.transform.parent.position + new Vector3(-1.3f, 0, -20);
-        Me.transform.position = fairy.transform.parent.position + new Vector3(0, -2, 0);
-        Host.Frames(2);
+        GoTo(FairyScreen, 0, -2);
         Assert.Equal(6, UI.GetHealth());
         GameObject hearts = Play.Find("FairyHearts(Clone)");
         Host.Frame();
