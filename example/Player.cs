@@ -96,7 +96,7 @@ public static class Player
     {
         Animator anim = player.transform.GetChild(0).GetComponent<Animator>();
         Transform sprite = player.transform.GetChild(0);
-        Scenes.Watch("player", () => anim.state + " at (" + System.MathF.Round(player.transform.position.x) + ", " + System.MathF.Round(player.transform.position.y) + ")");
+        Scenes.Watch("player", () => anim.state + " at (" + Whole(player.transform.position.x) + ", " + Whole(player.transform.position.y) + ")");
         Scenes.Watch("jump", () => sprite.localPosition.y > 0.25f ? "in the air" : "on the ground");
         Scenes.Watch("fire", () => string.Join(" ", Enumerable.Range(2, 4).Select(i => player.transform.GetChild(i).gameObject)
             .Where(g => g.activeSelf).Select(g => g.name).DefaultIfEmpty("none")) + (Object.FindObjectOfType<DragonProjectile>() != null ? ", a fireball flies" : ""));
@@ -105,6 +105,8 @@ public static class Player
         Scenes.Watch("game", () => Time.timeScale == 0f ? "paused, menu shown" : Resources.FindObjectsOfTypeAll<GameOverMenu>()[0].gameObject.activeSelf ? "game over menu" : "running");
         Scenes.Watch("music", () => (music.clip != null ? music.clip.name : "none") + (music.isPlaying ? " at volume " + System.MathF.Round(music.volume * 4) / 4 : ", stopped"));
     }
+
+    static string Whole(float v) { return ((int)System.MathF.Round(v)).ToString(); }
 
     // The player prefab: ScreenGenerator's spawn mapping and the scene's player are this.
     [Prefab("Player")]
