@@ -63,6 +63,12 @@ public static class Dungeon
         Kit.Add<BGColor>(cam, "biomeColors", BiomeColors(), "FGBlackScreen", Child(cam, "FGBlackScreen"));
 
         Tutorial(cam);
+        // The screen-edge triggers ride with the camera (ScreenTransition's camObj): one screen's triggers at a
+        // time, so the player's slide across an edge never touches the next screen's opposite edge.
+        Edge(cam, "up", new Vector3(0, 5.475f, 0), 17f, 0.05f);
+        Edge(cam, "down", new Vector3(0, -5.475f, 0), 17f, 0.05f);
+        Edge(cam, "left", new Vector3(-8.475f, 0, 0), 0.05f, 11f);
+        Edge(cam, "right", new Vector3(8.475f, 0, 0), 0.05f, 11f);
         var screens = new ScreenPositions[16];
         for (int i = 0; i < 16; i++) screens[i] = Screen(i, cam);
         Kit.Add<ScreenLoading>(Kit.Obj("ScreenLoader"), "Screens", screens);
@@ -135,11 +141,6 @@ public static class Dungeon
         ScreenItems screenItems = Kit.Add<ScreenItems>(items, "screenNum", i, "itemPixel", Palette['*']);
         foreach (string field in ItemFields) Host.Set(screenItems, field, Prefabs.Get(field));
 
-        // Thin triggers just inside each edge: the player lands past the next screen's own.
-        Edge(screen, cam, "up", new Vector3(0, 5.475f, 0), 17f, 0.05f);
-        Edge(screen, cam, "down", new Vector3(0, -5.475f, 0), 17f, 0.05f);
-        Edge(screen, cam, "left", new Vector3(-8.475f, 0, 0), 0.05f, 11f);
-        Edge(screen, cam, "right", new Vector3(8.475f, 0, 0), 0.05f, 11f);
         Kit.Box(Kit.Obj("Area", screen.transform, at, "Screen"), 17f, 11f, true);
         return new ScreenPositions { ScreenObj = screen, screenColumn = col, screenRow = row };
     }
@@ -168,9 +169,10 @@ public static class Dungeon
         return gate;
     }
 
-    static void Edge(GameObject screen, GameObject cam, string direction, Vector3 offset, float width, float height)
+    static void Edge(GameObject cam, string direction, Vector3 offset, float width, float height)
     {
-        GameObject edge = Kit.Obj("Edge " + direction, screen.transform, screen.transform.position + offset);
+        Vector3 screenCentre = cam.transform.position + new Vector3(1.3f, 0, -cam.transform.position.z);
+        GameObject edge = Kit.Obj("Edge " + direction, cam.transform, screenCentre + offset);
         Kit.Box(edge, width, height, true);
         Kit.Add<ScreenTransition>(edge, "whatDirection", direction, "camObj", cam);
     }
