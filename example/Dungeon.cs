@@ -80,6 +80,7 @@ public static class Dungeon
         Scenes.Watch("camera on screen", () => ScreenAt(cam.transform.position + new Vector3(1.3f, 0, 0)));
         Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
         Scenes.Watch("level", () => ProgressManager.Instance == null ? "-" : ProgressManager.Instance.CurrentLevel().ToString());
+        Bosses.Watch();
     }
 
     // Scene 0's title room: GenerateMap's title branch picks a title layout for screen 0.

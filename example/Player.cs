@@ -114,6 +114,7 @@ public static class Player
     {
         GameObject p = Kit.Prefab("Player", "Player");
         Kit.Box(p, 0.6f, 0.6f);
+        p.AddComponent<Collider2D>().size = new Vector2(0.6f, 0.6f); // what Papa's roar meets (OnTriggerStay2D)
         Transform t = p.transform;
         GameObject sprite = Kit.Obj("PlayerSprite", t);
         Kit.Sprite(sprite);

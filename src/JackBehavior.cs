@@ -175,7 +175,7 @@ public class JackBehavior : MonoBehaviour
         {
             if (curXHoverDir == transform.right)
             {
-                if (transform.localPosition.x < 0f)
+                if (transform.localPosition.x <= 0f)
                 {
                     lerp = true;
                 }
@@ -186,7 +186,7 @@ public class JackBehavior : MonoBehaviour
             }
             else if (curXHoverDir == -transform.right)
             {
-                if (transform.localPosition.x > 0f)
+                if (transform.localPosition.x >= 0f)
                 {
                     lerp = true;
                 }
@@ -254,6 +254,8 @@ public class JackBehavior : MonoBehaviour
         {
             Instantiate(DeathParticle, transform.position, transform.rotation);
             gameObject.SetActive(false);
+            musicPlayer.BossDefeated();
+            foreach (ThunderLock thunderLock in FindObjectsOfType<ThunderLock>()) thunderLock.UnlockWinScreen();
         }
 
         if (curXHoverSpeed == 0f)

@@ -62,6 +62,11 @@ public class LilMac : MonoBehaviour
             itemScript.DropHeart(gameObject);
             Instantiate(DeathFX, new Vector3(transform.position.x, transform.position.y, 0f), DeathFX.transform.rotation);
             gameObject.SetActive(false);
+            if (FindObjectOfType<LilMac>() == null && FindObjectOfType<BigMac>() == null)
+            {
+                FindObjectOfType<MusicController>().BossDefeated();
+                foreach (ThunderLock thunderLock in FindObjectsOfType<ThunderLock>()) thunderLock.UnlockWinScreen();
+            }
         }
 
         //Jumping Movement

@@ -58,6 +58,8 @@ public class Papa : MonoBehaviour
 		if(curHealth <= 0){
 			Instantiate(DeathFX, new Vector3(transform.position.x, transform.position.y, 0f), DeathFX.transform.rotation);
 			this.gameObject.SetActive(false);
+			musicPlayer.BossDefeated();
+			foreach(ThunderLock thunderLock in FindObjectsOfType<ThunderLock>()) thunderLock.UnlockWinScreen();
 		}
 		curHealthPercent = (float)curHealth / (float)maxHealth;
 		PapaStateManager();

@@ -1,0 +1,184 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The three boss fights, each in its room on the BossFight screen of a level whose map picks that boss (by seed):
+// the player, with the fire medal, comes onto the boss screen, the fight runs from its start to its end, and the
+// defeat opens the gate to the Win screen and fades the boss music. The bosses get little health here (set as a
+// scene would), so each stage of a fight is reached in a breath or two of fire.
+public class BossTests
+{
+    [Fact]
+    public void PapaWakesInTheLightRoarsCallsPugusAndSnoozesAndHisFallOpensTheWinGate()
+    {
+        Play.Start(1, 5); // Cave and Volcano: Papa
+        GameObject room = BossRoom("PapaRoom");
+        Host.Set(Part(room, "Papa").GetComponent<Papa>(), "maxHealth", 4);
+        Enter(room);
+        GameObject papa = Part(room, "Papa"), win = WinGate(room);
+        UIScript ui = Object.FindObjectOfType<UIScript>();
+
+        Burn(Part(room, "PapaTrigger"));
+        Assert.True(Part(room, "PapaLamps").activeSelf);
+        Assert.False(Part(room, "PapaDarkness").activeSelf);
+        Assert.Equal("BossFight", Music().clip.name);
+
+        Burn(papa);
+        Assert.True(Part(room, "Pugu1").activeSelf && Part(room, "Pugu2").activeSelf);
+        Assert.False(Part(room, "PuguDarkness").activeSelf);
+        Burn(papa);
+        Assert.True(Part(room, "Snooz1").activeSelf);
+        Assert.False(Part(room, "Snooz2").activeSelf);
+        Burn(papa);
+        Assert.True(Part(room, "Snooz2").activeSelf);
+
+        // Awake for four seconds, he roars: the ring from his mouth throws back the player below him.
+        Until(() => ui.GetHealth() < 6, 100);
+        Assert.NotNull(Object.FindObjectOfType<RoarBehavior>());
+        Host.Seconds(0.1f);
+        Assert.True(Part(win, "LockedMagic").activeSelf);
+        Burn(papa);
+        Assert.False(papa.activeSelf);
+        Defeated(win);
+    }
+
+    [Fact]
+    public void JackRisesFromThePuddlePlungesTwiceForTheGrimJacksAndHisFallOpensTheWinGate()
+    {
+        Play.Start(1, 1); // Snow: Jack
+        GameObject room = BossRoom("JackRoom");
+        GameObject jack = Part(room, "Jack"), grim1 = Part(room, "GrimJack1"), grim2 = Part(room, "GrimJack2");
+        Host.Set(jack.GetComponent<JackBehavior>(), "maxHealth", 1);
+        Host.Set(jack.GetComponent<JackBehavior>(), "spawnSpeed", 3f);
+        Host.Set(Part(room, "JackPuddle").GetComponent<JackPuddle>(), "growDelay", 0f);
+        foreach (GameObject grim in new[] { grim1, grim2 }) Host.Set(grim.GetComponent<BossGrimmick>(), "wakingLength", 0.5f);
+        Enter(room);
+        GameObject win = WinGate(room);
+        Assert.Equal("BossFight", Music().clip.name);
+
+        // The puddle grows and stops the lantern spawner; the pumpkin sinks; Jack rises, takes the Enemy tag
+        // and, at no more than 25 health, plunges for the first Grim-Jack.
+        Until(() => !Part(room, "LanternalSpawner").activeSelf, 400);
+        Until(() => !Part(room, "PumpkinLanternals").activeSelf, 100);
+        Until(() => jack.CompareTag("Enemy"), 200);
+        Assert.True(Part(room, "Kraven").activeSelf);
+        Until(() => grim1.activeSelf, 200);
+        Assert.Equal("Untagged", jack.tag);
+        Until(() => grim1.GetComponent<Animator>().state == "JackBitten", 200);
+
+        // When it is gone he rises with the lanternal assistants, plunges again at 10 for the second, and rises for good.
+        Until(() => Part(room, "LanternalAssistants").activeSelf, 600);
+        Assert.False(grim1.activeSelf);
+        Until(() => grim2.activeSelf, 300);
+        Until(() => !grim2.activeSelf, 600);
+        Until(() => jack.CompareTag("Enemy"), 200);
+        Burn(jack);
+        Assert.False(jack.activeSelf);
+        Defeated(win);
+        Assert.True(Part(room, "JackPuddle").transform.localScale.x < 6); // the puddle shrinks away
+    }
+
+    [Fact]
+    public void MacBurnsOutOfTheLeavesSplitsInFourThenEightAndTheLastLilMacOpensTheWinGate()
+    {
+        Play.Start(1, 2); // Swamp: Mac
+        GameObject room = BossRoom("MacRoom");
+        GameObject mega = Part(room, "MegaMac");
+        var bigMacs = Enumerable.Range(1, 4).Select(i => Part(room, "BigMac" + i)).ToArray();
+        var lilMacs = bigMacs.SelectMany(b => new[] { Part(b, "LilMac1"), Part(b, "LilMac2") }).ToArray();
+        Host.Set(mega.GetComponent<MegaMac>(), "maxHealth", 1);
+        Host.Set(mega.GetComponent<MegaMac>(), "maxDeathHops", 1);
+        foreach (GameObject big in bigMacs) Host.Set(big.GetComponent<BigMac>(), "maxHealth", 1);
+        foreach (GameObject lil in lilMacs) Host.Set(lil.GetComponent<LilMac>(), "maxHealth", 1);
+        Enter(room);
+        GameObject win = WinGate(room);
+
+        Burn(Part(room, "MegaLeafPile"));
+        Assert.Null(Part(room, "MegaLeafPile"));
+        Assert.Equal("BossFight", Music().clip.name);
+        Until(() => mega.CompareTag("Enemy"), 100);
+        Burn(mega);
+        // Beaten, it hops to the centre and splits; each BigMac lands on its diamond point, then splits in two.
+        Until(() => bigMacs.All(b => b.activeSelf), 400);
+        Assert.False(mega.activeSelf);
+        foreach (GameObject big in bigMacs)
+        {
+            Until(() => big.CompareTag("Enemy"), 200);
+            Burn(big);
+            Assert.False(big.activeSelf);
+        }
+        Assert.All(lilMacs, lil => Assert.True(lil.activeSelf));
+        Host.Seconds(3f); // a LilMac cannot be hurt before its first landing
+        foreach (GameObject lil in lilMacs.Where(l => l.activeSelf))
+        {
+            Assert.True(Part(win, "LockedMagic").activeSelf);
+            Burn(lil);
+        }
+        Assert.All(lilMacs, lil => Assert.False(lil.activeSelf));
+        Defeated(win);
+    }
+
+    static GameObject BossRoom(string name)
+    {
+        Host.Frame();
+        return Play.Find(name);
+    }
+
+    // As if the player walked in from the next screen: the screens around the boss screen come on (ScreenLoading),
+    // then the camera and the player move onto it (the room's centre), and the player looks up.
+    static void Enter(GameObject room)
+    {
+        Object.FindObjectOfType<ScreenLoading>().GetScreenPos((int)(room.transform.position.x / 17), (int)(room.transform.position.y / -11));
+        Host.Frame();
+        Camera.main.transform.position = room.transform.position + new Vector3(-1.3f, 0, -20);
+        Play.Player.transform.position = room.transform.position + new Vector3(0, -2, 0);
+        Object.FindObjectOfType<UIScript>().FireMedal();
+        Host.Tap(KeyCode.UpArrow);
+    }
+
+    // The player stands below the target's box and breathes fire up into it, until the fire ends.
+    static void Burn(GameObject target)
+    {
+        Vector3 centre = target.transform.position + target.GetComponent<BoxCollider>().center;
+        Play.Player.transform.position = centre - new Vector3(0, 1.5f, 0);
+        Host.Tap(KeyCode.Space);
+        Host.Frames(61);
+    }
+
+    // The boss music fades and the gate from the boss screen to the Win screen has lost its magic lock.
+    static void Defeated(GameObject win)
+    {
+        Assert.False(Part(win, "LockedMagic").activeSelf);
+        float volume = Music().volume;
+        Host.Frames(10);
+        Assert.True(Music().volume < volume);
+        Play.Clean();
+    }
+
+    // The boss screen's one barrier is the gate to the Win screen.
+    static GameObject WinGate(GameObject room)
+    {
+        return Object.FindObjectsOfType<ThunderLock>().Single(l => l.transform.parent.position == room.transform.position).gameObject;
+    }
+
+    static AudioSource Music() { return Object.FindObjectOfType<MusicController>().GetComponent<AudioSource>(); }
+
+    static void Until(Func<bool> done, int frames)
+    {
+        for (int i = 0; i < frames && !done(); i++) Host.Frame();
+        Assert.True(done());
+    }
+
+    static GameObject Part(GameObject root, string name)
+    {
+        return Host.Objects().FirstOrDefault(g => g.name == name && Under(g.transform, root.transform));
+    }
+
+    static bool Under(Transform t, Transform root)
+    {
+        for (; t != null; t = t.parent) if (t == root) return true;
+        return false;
+    }
+}
