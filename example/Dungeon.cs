@@ -21,6 +21,7 @@ public static class Dungeon
         ['P'] = Kit.Rgb(0, 255, 0), ['*'] = Kit.Rgb(255, 255, 255),
         ['1'] = Kit.Rgb(255, 0, 0), ['2'] = Kit.Rgb(128, 0, 0), ['3'] = Kit.Rgb(0, 128, 128), ['4'] = Kit.Rgb(0, 255, 255),
         ['F'] = Kit.Rgb(255, 128, 255), ['M'] = Kit.Rgb(10, 200, 10), ['J'] = Kit.Rgb(200, 120, 10), ['A'] = Kit.Rgb(100, 10, 200),
+        ['f'] = Kit.Rgb(255, 215, 1), ['k'] = Kit.Rgb(61, 41, 21),
     };
 
     // ScreenGenerator's tiles: the same mapping in every biome.
@@ -29,6 +30,7 @@ public static class Dungeon
         ['#'] = "Wall", ['~'] = "Water", ['q'] = "Quicksand", ['i'] = "Ice", ['c'] = "Crack", ['g'] = "Grave", ['d'] = "DugGrave",
         ['L'] = "CrackedTile", ['b'] = "ForestBush", ['l'] = "LeafPile", ['D'] = "Darkness", ['m'] = "Lamp", ['s'] = "Snowball",
         ['o'] = "Decoration", ['v'] = "LavaBubble", ['h'] = "BeeHouse",
+        ['f'] = "Water",
     };
 
     // ScreenEnemies' mappings in their index layout: 0-5 start biomes, 6-11 jump biomes, 12-17 fire biomes, two each;
@@ -43,6 +45,7 @@ public static class Dungeon
         ("Cave", '1', "Zeez"), ("Cave", '2', "Lefty"),
         ("Castle", '1', "Finno"), ("Castle", '2', "Airmaster"), ("Castle", '3', "Neez"), ("Castle", '4', "Finno"),
         ("Fairy", 'F', "Fairy"), ("BossFight", 'M', "MacRoom"), ("BossFight", 'J', "JackRoom"), ("BossFight", 'A', "PapaRoom"),
+        ("Castle", 'f', "BossFinno"), ("Graveyard", 'k', "Grimmick"),
     };
 
     static readonly string[] ItemFields =
@@ -90,9 +93,9 @@ public static class Dungeon
         int rowMajor = Convert(i), col = rowMajor % 4, row = rowMajor / 4;
         GameObject screen = Kit.Obj("Screen" + i, null, new Vector3(17 * col, -11 * row, 0));
         Vector3 at = screen.transform.position;
-        Kit.Add<ScreenGenerator>(Kit.Obj("Tiles", screen.transform, at), "screenNum", i, "colorMappings", TileMappings());
-
         GameObject walls = Kit.Obj("Walls", screen.transform, at);
+        // The tiles are the screen's child 1: Finno and Airmaster look there for water and snowballs.
+        Kit.Add<ScreenGenerator>(Kit.Obj("Tiles", screen.transform, at), "screenNum", i, "colorMappings", TileMappings());
         var top = new GameObject[14]; var bottom = new GameObject[14]; var left = new GameObject[8]; var right = new GameObject[8];
         for (int k = 0; k < 13; k++)
         {

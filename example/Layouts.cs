@@ -28,6 +28,8 @@ public static class Layouts
         var rows = Shapes[shape].Select(r => r.Replace('T', terrain[0]).Replace('U', terrain[1])).ToArray();
         if (!enemies) rows = rows.Select(r => r.Replace('1', '.').Replace('2', '.')).ToArray();
         if (center != '.') rows[4] = rows[4].Substring(0, 7) + center + rows[4].Substring(8);
+        // A graveyard's first dug grave on row 7 holds Grimmick (k).
+        if (biome == "Graveyard") rows[7] = rows[7].Remove(rows[7].IndexOf('d'), 1).Insert(rows[7].IndexOf('d'), "k");
         return rows;
     }
 
@@ -35,6 +37,8 @@ public static class Layouts
     {
         var rows = Make(shape, "Castle");
         rows[6] = rows[6].Substring(0, 5) + "3...4" + rows[6].Substring(10);
+        // The gold fish (f, BossFinno) on its own water tile.
+        if (shape == 0) rows[7] = ".f" + rows[7].Substring(2);
         return rows;
     }
 
