@@ -110,7 +110,7 @@ public static class Player
     [Prefab("Player")]
     static GameObject PlayerPrefab()
     {
-        GameObject p = Kit.Prefab("Player", "Player");
+        GameObject p = Kit.Prefab("Player", "Player", 10); // layer 10: where Chilly and Diggit look for it
         Kit.Box(p, 0.6f, 0.6f);
         Transform t = p.transform;
         GameObject sprite = Kit.Obj("PlayerSprite", t);

@@ -109,7 +109,6 @@ namespace UnityEngine
             GameObject root = Make(src, map);
             root.name = src.name + "(Clone)";
             root.template = true;
-            if (parent != null) root.transform.SetParent(parent);
             root.transform.position = position ?? src.transform.position;
             root.transform.rotation = rotation ?? src.transform.rotation;
             foreach (var pair in map.ToArray())
@@ -121,6 +120,7 @@ namespace UnityEngine
                 Serializer.Fill(to);
             }
             root.template = false;
+            if (parent != null) root.transform.SetParent(parent);
             if (Engine.building) Engine.builtComponents.AddRange(Engine.Hierarchy(root).SelectMany(g => g.components));
             else if (root.Live) Engine.Activate(root);
             return (T)map[original];
