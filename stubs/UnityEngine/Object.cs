@@ -87,8 +87,29 @@ namespace UnityEngine
                 return true;
             }
         }
-        internal bool InScene => !destroyed && !transform.root.gameObject.template;
-        internal bool Live => InScene && activeInHierarchy;
+        internal bool InScene
+        {
+            get
+            {
+                // A clone still being made under a scene parent is outside the scene too.
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (t.gameObject.template) return false;
+                return !destroyed;
+            }
+        }
+        internal bool Live
+        {
+            get
+            {
+                if (destroyed) return false;
+                Transform t = transform;
+                for (; ; t = t.parent)
+                {
+                    if (!t.gameObject.active || t.gameObject.template) return false;
+                    if (t.parent == null) return true;
+                }
+            }
+        }
 
         public void SetActive(bool value)
         {
@@ -215,7 +236,8 @@ namespace UnityEngine
         }
         Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 v = localPos + localRot * new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
+            Vector3 scaled = new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
+            Vector3 v = localPos + (localRot.w == 1f ? scaled : localRot * scaled);
             return parentT == null ? v : parentT.TransformPoint(v);
         }
         Vector3 InverseTransformPoint(Vector3 world)
