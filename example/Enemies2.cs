@@ -14,7 +14,7 @@ public static class Enemies2
     // What the example prints: these enemies where the camera is (ScreenEnemies keeps only those on), by clip.
     public static void Watch()
     {
-        Scenes.Watch("enemies here", () => string.Join(", ", Object.FindObjectsOfType<MonoBehaviour>()
+        Scenes.Watch("enemies (part 2) here", () => string.Join(", ", Object.FindObjectsOfType<MonoBehaviour>()
             .Where(b => Kinds.Contains(b.GetType())).Select(Show).DefaultIfEmpty("none"))
             + (Object.FindObjectOfType<BluePoogProjectile>() != null ? "; a shot flies" : ""));
     }

@@ -100,7 +100,9 @@ public class Enemies2Tests
         Play.Start(1, 3);
         Play.ClearTiles();
         GameObject blue = Play.Spawn("BluePoog", 3, 2);
+        Vector3 start = blue.transform.position;
         Until(() => Object.FindObjectOfType<BluePoogProjectile>() != null, 900);
+        Assert.NotEqual(start, blue.transform.position);
         Transform shot = Object.FindObjectOfType<BluePoogProjectile>().transform;
         Assert.Same(blue.transform.parent, shot.parent);
         string facing = blue.GetComponent<Animator>().state.Replace("BlueWalk", "");
@@ -253,7 +255,7 @@ public class Enemies2Tests
         Vector3 still = Play.Player.transform.position;
         int health = UI.GetHealth();
         Host.Seconds(4.9f);
-        Assert.Equal("AirmasterWatch", airmaster.transform.GetChild(0).GetComponent<Animator>().state.Substring(0, 14));
+        Assert.StartsWith("AirmasterWatch", airmaster.transform.GetChild(0).GetComponent<Animator>().state);
         Until(() => Play.Player.IsCaptured(), 200);
         Until(() => !Play.Player.IsCaptured(), 200);
         Assert.NotEqual(still, entered);
