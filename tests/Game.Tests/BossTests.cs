@@ -6,8 +6,8 @@ using Object = UnityEngine.Object;
 
 // The three boss fights, each in its room on the BossFight screen of a level whose map picks that boss (by seed):
 // the player, with the fire medal, comes onto the boss screen, the fight runs from its start to its end, and the
-// defeat opens the gate to the Win screen and fades the boss music. The bosses get little health here (set as a
-// scene would), so each stage of a fight is reached in a breath or two of fire.
+// defeat opens the gate to the Win screen and fades the boss music. The bosses get little health here, and Jack's and
+// Mac's slowest timers are shortened (set as a scene would), so each stage of a fight comes within a few seconds.
 public class BossTests
 {
     [Fact]
