@@ -96,8 +96,8 @@ namespace UnityEngine
                 Transform t = transform;
                 for (; ; t = t.parent)
                 {
-                    if (!t.gameObject.active) return false;
-                    if (t.parent == null) return !t.gameObject.template;
+                    if (!t.gameObject.active || t.gameObject.template) return false;
+                    if (t.parent == null) return true;
                 }
             }
         }
