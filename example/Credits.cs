@@ -15,6 +15,11 @@ public static class Credits
         Kit.Sprite(baby);
         Host.Lifetime(baby, 4f, false);
 
+        // The egg it hatched from; after the last level (level 4) it is drawn on the UI layer.
+        GameObject egg = Kit.Obj("DragonEgg", cam.transform, new Vector3(0, -2, -19.1f));
+        Kit.Sprite(egg);
+        egg.AddComponent<EggLayerControl>();
+
         GameObject fade = Kit.Obj("CreditsFade", cam.transform, new Vector3(0, 0, -18.5f));
         Color clear = Color.black;
         clear.a = 0f;

@@ -21,6 +21,7 @@ public static class Dungeon
         ['P'] = Kit.Rgb(0, 255, 0), ['*'] = Kit.Rgb(255, 255, 255),
         ['1'] = Kit.Rgb(255, 0, 0), ['2'] = Kit.Rgb(128, 0, 0), ['3'] = Kit.Rgb(0, 128, 128), ['4'] = Kit.Rgb(0, 255, 255),
         ['F'] = Kit.Rgb(255, 128, 255), ['M'] = Kit.Rgb(10, 200, 10), ['J'] = Kit.Rgb(200, 120, 10), ['A'] = Kit.Rgb(100, 10, 200),
+        ['k'] = Kit.Rgb(40, 0, 80), ['K'] = Kit.Rgb(40, 0, 80),
     };
 
     // ScreenGenerator's tiles: the same mapping in every biome.
@@ -29,6 +30,7 @@ public static class Dungeon
         ['#'] = "Wall", ['~'] = "Water", ['q'] = "Quicksand", ['i'] = "Ice", ['c'] = "Crack", ['g'] = "Grave", ['d'] = "DugGrave",
         ['L'] = "CrackedTile", ['b'] = "ForestBush", ['l'] = "LeafPile", ['D'] = "Darkness", ['m'] = "Lamp", ['s'] = "Snowball",
         ['o'] = "Decoration", ['v'] = "LavaBubble", ['h'] = "BeeHouse",
+        ['k'] = "Darkness", ['K'] = "Decoration", // one colour, two tiles: a decoration hidden in the dark
     };
 
     // ScreenEnemies' mappings in their index layout: 0-5 start biomes, 6-11 jump biomes, 12-17 fire biomes, two each;
@@ -69,6 +71,7 @@ public static class Dungeon
         Scenes.Watch("camera on screen", () => ScreenAt(cam.transform.position + new Vector3(1.3f, 0, 0)));
         TestMovement player = Object.FindObjectOfType<TestMovement>();
         if (player != null) Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
+        Town.Watch();
         Scenes.Watch("level", () => ProgressManager.Instance == null ? "-" : ProgressManager.Instance.CurrentLevel().ToString());
     }
 
@@ -82,6 +85,7 @@ public static class Dungeon
         GameObject screen = Kit.Obj("Screen0");
         Kit.Add<ScreenGenerator>(Kit.Obj("Tiles", screen.transform), "screenNum", 0, "colorMappings", TileMappings());
         Kit.Add<ScreenEnemies>(Kit.Obj("Enemies", screen.transform), "screenNum", 0, "colorMappings", EnemyMappings(), "nPrefab", Prefabs.Get("NoEnemy"));
+        Town.Watch();
     }
 
     // Screen i (GenerateMap's quadrant index) at its column and row.

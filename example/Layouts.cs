@@ -18,7 +18,7 @@ public static class Layouts
 
     static readonly Dictionary<string, string> Terrain = new Dictionary<string, string>
     {
-        ["Grass"] = "o#", ["Flower"] = "o#", ["Desert"] = "q#", ["Forest"] = "bl", ["Snow"] = "is", ["Cave"] = "Dm",
+        ["Grass"] = "o#", ["Flower"] = "o#", ["Desert"] = "q#", ["Forest"] = "bl", ["Snow"] = "is", ["Cave"] = "km",
         ["Swamp"] = "~#", ["Volcano"] = "Lv", ["Graveyard"] = "gd", ["Castle"] = "c~",
     };
 

@@ -1,9 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 // The town and puzzle objects: the tiles ScreenGenerator places from a layout (cracked tiles, decorations, bushes,
 // darkness, lamps, snowballs, lava bubbles, the bee house) and the boss gate OpenDoors shows.
 public static class Town
 {
+    // The example prints what happens to these objects on the screen the camera shows.
+    public static void Watch()
+    {
+        var starts = new Dictionary<Snowball, Vector3>();
+        Scenes.Watch("town", () =>
+        {
+            var parts = new List<string>();
+            Count<CrackedTile>(parts, "cracked tiles broken", t => t.GetComponent<Animator>().state != "StationaryCrack");
+            Count<Decorations>(parts, "decorations burnt", d => !d.transform.GetChild(0).gameObject.activeSelf);
+            Count<HideInDarkness>(parts, "decorations hidden", h => !h.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled);
+            Count<BushBurn>(parts, "bushes", null);
+            Count<Darkness>(parts, "dark tiles lit", d => !d.transform.GetChild(0).gameObject.activeSelf || d.transform.GetChild(0).GetComponent<SpriteRenderer>().color.a < 1f);
+            Count<Lamp>(parts, "lamps lit", l => l.transform.GetChild(1).gameObject.activeSelf);
+            Count<Snowball>(parts, "snowballs pushed", b => (starts.TryGetValue(b, out Vector3 at) ? at : starts[b] = b.transform.position) != b.transform.position);
+            Count<Snowball>(parts, "snowballs melted", b => !b.transform.GetChild(0).gameObject.activeSelf);
+            Count<ThunderLock>(parts, "barriers broken", t => !t.transform.GetChild(0).gameObject.activeSelf);
+            Count<LavaBubble>(parts, "lava pools bubbling", null);
+            Count<ShiftyEyes>(parts, "shifty eyes peeking", null);
+            return parts.Count == 0 ? "-" : string.Join(", ", parts);
+        });
+    }
+
+    static void Count<T>(List<string> parts, string what, System.Func<T, bool> counts) where T : Component
+    {
+        Vector3 centre = Camera.main.transform.position + new Vector3(1.3f, 0, 0);
+        var here = Object.FindObjectsOfType<T>().Where(c => Mathf.Abs(c.transform.position.x - centre.x) < 8.6f && Mathf.Abs(c.transform.position.y - centre.y) < 5.6f).ToList();
+        if (here.Count > 0) parts.Add((counts == null ? "" : here.Count(counts) + "/") + here.Count + " " + what);
+    }
+
     // A floor that crumbles under a standing player; the lava below (named "Lava", as TestMovement asks) then drowns.
     [Prefab("CrackedTile")]
     static GameObject CrackedTile()
@@ -79,7 +110,7 @@ public static class Town
         Kit.Sprite(unlit);
         GameObject lit = Kit.Obj("LitLamp", lamp.transform, default, "Light", 0, false);
         Kit.Sprite(lit);
-        Kit.Box(lit, 7f, 7f, true);
+        Kit.Box(lit, 9f, 9f, true);
         GameObject glow = Kit.Obj("Glow", lit.transform);
         Kit.Sprite(glow);
         Kit.Add<RotationScript>(glow, "rotSpeed", 45f);

@@ -69,8 +69,8 @@ public class MapTests
                 for (int y = 0; y < layout.height; y++)
                 {
                     Color pixel = layout.GetPixel(x, y);
-                    var tile = Dungeon.Tiles.Where(t => Dungeon.Palette[t.Key].Equals(pixel)).Select(t => t.Value).FirstOrDefault();
-                    if (tile != null) expected.Add((tile, tiles.position + new Vector3(x - 7, y - 4, 0) + Prefabs.Get(tile).transform.position));
+                    foreach (var tile in Dungeon.Tiles.Where(t => Dungeon.Palette[t.Key].Equals(pixel)).Select(t => t.Value))
+                        expected.Add((tile, tiles.position + new Vector3(x - 7, y - 4, 0) + Prefabs.Get(tile).transform.position));
                 }
             var built = Enumerable.Range(0, tiles.childCount).Select(k => tiles.GetChild(k)).Select(t => (t.name, t.position)).ToList();
             Assert.True(expected.Count == built.Count, i + " " + Map.GetSpecialty(i) + " " + string.Join(",", built.Select(b => b.Item1)));
