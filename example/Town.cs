@@ -10,8 +10,11 @@ public static class Town
     public static void Watch()
     {
         var starts = new Dictionary<Snowball, Vector3>();
+        string last = "-";
         Scenes.Watch("town", () =>
         {
+            Vector3 centre = Camera.main.transform.position + new Vector3(1.3f, 0, 0);
+            if (Mathf.Abs(centre.x / 17 - System.MathF.Round(centre.x / 17)) > 1e-4f || Mathf.Abs(centre.y / 11 - System.MathF.Round(centre.y / 11)) > 1e-4f) return last;
             var parts = new List<string>();
             Count<CrackedTile>(parts, "cracked tiles broken", t => t.GetComponent<Animator>().state != "StationaryCrack");
             Count<Decorations>(parts, "decorations burnt", d => !d.transform.GetChild(0).gameObject.activeSelf);
@@ -24,7 +27,7 @@ public static class Town
             Count<ThunderLock>(parts, "barriers broken", t => !t.transform.GetChild(0).gameObject.activeSelf);
             Count<LavaBubble>(parts, "lava pools bubbling", null);
             Count<ShiftyEyes>(parts, "shifty eyes peeking", null);
-            return parts.Count == 0 ? "-" : string.Join(", ", parts);
+            return last = parts.Count == 0 ? "-" : string.Join(", ", parts);
         });
     }
 
@@ -140,7 +143,7 @@ public static class Town
     static GameObject Barrier()
     {
         GameObject gate = Kit.Prefab("Barrier");
-        Kit.Box(gate, 3f, 3f, true);
+        Kit.Box(gate, 3f, 1f, true);
         GameObject magic = Kit.Obj("LockedMagic", gate.transform);
         Kit.Sprite(magic);
         Blocks(magic);

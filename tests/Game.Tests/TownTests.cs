@@ -242,4 +242,17 @@ public class TownTests
         Assert.Equal("UI", Part(house, "BeeSign").GetComponent<Renderer>().sortingLayerName);
         Play.Clean();
     }
+
+    [Fact]
+    public void AfterTheLastLevelTheCreditsEggIsDrawnOnTheUILayer()
+    {
+        Play.Start(1, 3);
+        for (int i = 0; i < 3; i++) ProgressManager.Instance.LevelComplete();
+        Object.Destroy(ProgressManager.Instance);
+        Host.Frame();
+        Host.LoadScene(2);
+        Host.Frame();
+        Assert.Equal("UI", Play.Find("DragonEgg").GetComponent<SpriteRenderer>().sortingLayerName);
+        Play.Clean();
+    }
 }
