@@ -16,14 +16,14 @@ public class TownTests
 
     static GameObject Part(GameObject go, string name)
     {
-        return Engine(go).First(g => g.name == name);
+        return Tree(go).First(g => g.name == name);
     }
 
-    static System.Collections.Generic.IEnumerable<GameObject> Engine(GameObject go)
+    static System.Collections.Generic.IEnumerable<GameObject> Tree(GameObject go)
     {
         yield return go;
         for (int i = 0; i < go.transform.childCount; i++)
-            foreach (GameObject g in Engine(go.transform.GetChild(i).gameObject)) yield return g;
+            foreach (GameObject g in Tree(go.transform.GetChild(i).gameObject)) yield return g;
     }
 
     static UIScript UI => Object.FindObjectOfType<UIScript>();
@@ -32,6 +32,7 @@ public class TownTests
 
     static void Breathe() { Host.Tap(KeyCode.Space); Host.Frame(); }
 
+    // The camera moves to the next screen, as ScreenTransition moves it.
     static void ScreenChange() { Camera.main.transform.position += new Vector3(17, 0, 0); Host.Frame(); }
 
     static Vector3 Local(GameObject go) { return go.transform.position - Play.ScreenCentre; }
@@ -201,13 +202,13 @@ public class TownTests
         var flips = decos.Select(d => new[] { "PrimarySprite", "SecondarySprite", "DestroyedSprite" }.Select(n => Part(d, n).GetComponent<SpriteRenderer>().flipX).Distinct().Single()).ToList();
         Assert.Contains(true, flips);
         Assert.Contains(false, flips);
-        int eyes = decos.Count(d => Engine(d).Any(g => g.name == "ShiftyEyes"));
+        int eyes = decos.Count(d => Tree(d).Any(g => g.name == "ShiftyEyes"));
         Assert.InRange(eyes, 1, 10);
 
         Play.Start(1, 3);
         GameObject deco = Tile("Decoration", 0, 2);
         Host.Frame();
-        Assert.DoesNotContain(Engine(deco), g => g.name == "ShiftyEyes");
+        Assert.DoesNotContain(Tree(deco), g => g.name == "ShiftyEyes");
         Play.Clean();
     }
 
