@@ -20,7 +20,7 @@ public static class Town
             Count<Decorations>(parts, "decorations burnt", d => !d.transform.GetChild(0).gameObject.activeSelf);
             Count<HideInDarkness>(parts, "decorations hidden", h => !h.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled);
             Count<BushBurn>(parts, "bushes", null);
-            Count<Darkness>(parts, "dark tiles lit", d => !d.transform.GetChild(0).gameObject.activeSelf || d.transform.GetChild(0).GetComponent<SpriteRenderer>().color.a < 1f);
+            Count<Darkness>(parts, "dark tiles blocking", d => d.transform.GetChild(0).gameObject.activeSelf && d.transform.GetChild(0).gameObject.layer == 8);
             Count<Lamp>(parts, "lamps lit", l => l.transform.GetChild(1).gameObject.activeSelf);
             Count<Snowball>(parts, "snowballs pushed", b => (starts.TryGetValue(b, out Vector3 at) ? at : starts[b] = b.transform.position) != b.transform.position);
             Count<Snowball>(parts, "snowballs melted", b => !b.transform.GetChild(0).gameObject.activeSelf);

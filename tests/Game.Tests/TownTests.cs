@@ -115,6 +115,19 @@ public class TownTests
     }
 
     [Fact]
+    public void DecorationsUnderTheDarkOfAFarCaveAreStillHiddenWhenThePlayerArrives()
+    {
+        Play.Start(1, 5);
+        Hold(KeyCode.DownArrow, 6.5f);
+        Vector3 centre = Play.ScreenCentre;
+        var dark = Object.FindObjectsOfType<Darkness>().Where(d => d.transform.GetChild(0).gameObject.layer == 8 && Vector3.Distance(d.transform.position, centre) < 9).ToList();
+        Assert.NotEmpty(dark);
+        foreach (Darkness d in dark)
+            Assert.False(Object.FindObjectsOfType<Decorations>().Single(o => o.transform.position == d.transform.position).transform.GetChild(0).GetComponent<SpriteRenderer>().enabled);
+        Play.Clean();
+    }
+
+    [Fact]
     public void OnTheTitleScreenLampsShineAndDarknessLeaves()
     {
         Play.Start(0, 3);

@@ -32,6 +32,7 @@ public class HideInDarkness : MonoBehaviour
             thisMask.enabled = false;
             thisRend.enabled = false;
             nearLight = false;
+            checkDarkOnce = false;
         }
 
         if (curState == "Hidden")
