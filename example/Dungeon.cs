@@ -69,6 +69,7 @@ public static class Dungeon
         Scenes.Watch("camera on screen", () => ScreenAt(cam.transform.position + new Vector3(1.3f, 0, 0)));
         TestMovement player = Object.FindObjectOfType<TestMovement>();
         if (player != null) Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
+        Enemies1.Watch();
         Scenes.Watch("level", () => ProgressManager.Instance == null ? "-" : ProgressManager.Instance.CurrentLevel().ToString());
     }
 

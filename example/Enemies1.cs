@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 // Enemies, part 1: the prefabs ScreenEnemies spawns from a layout pixel by name (Bandit, Goop, Lanternal, Lefty,
@@ -169,6 +170,29 @@ public static class Enemies1
         Kit.Add<SnoozSnoring>(snoring, "animNum", 2);
         Kit.Add<ZeezBehavior>(z, "Snoring", snoring, "DeathFX", Prefabs.Get("ExplosionSFX"));
         return z;
+    }
+
+    // What the example prints: the enemies on the camera's screen with their animation state, and what they spawned.
+    public static void Watch()
+    {
+        Scenes.Watch("enemies here", () =>
+        {
+            Vector3 at = Camera.main.transform.position + new Vector3(1.3f, 0, -Camera.main.transform.position.z);
+            Transform here = Object.FindObjectsOfType<ScreenEnemies>().FirstOrDefault(s => s.transform.position == at)?.transform;
+            if (here == null) return "-";
+            return string.Join(", ", Enumerable.Range(0, here.childCount).Select(i => here.GetChild(i).gameObject)
+                .Where(g => g.activeSelf && g.name != "NoEnemy").Select(g => g.name + State(g)).DefaultIfEmpty("none"));
+        });
+        Scenes.Watch("spawned", () => string.Join(", ", Object.FindObjectsOfType<Transform>()
+            .Where(t => t.parent == null && t.name.EndsWith("(Clone)") && t.GetComponent<TestMovement>() == null)
+            .GroupBy(t => t.name.Replace("(Clone)", "")).Select(g => g.Count() + " " + g.Key).DefaultIfEmpty("none")));
+    }
+
+    static string State(GameObject g)
+    {
+        if (g.GetComponent<NeezBehavior>() != null) return ""; // it turns every frame while over the player
+        Animator a = g.GetComponent<Animator>() ?? (g.transform.childCount > 0 ? g.transform.GetChild(0).GetComponent<Animator>() : null);
+        return a == null || !a.gameObject.activeSelf ? "" : " " + a.state;
     }
 
     static GameObject Enemy(string name, string tag, float size)

@@ -27,6 +27,7 @@ public static class Layouts
         string terrain = Terrain[biome];
         var rows = Shapes[shape].Select(r => r.Replace('T', terrain[0]).Replace('U', terrain[1])).ToArray();
         if (!enemies) rows = rows.Select(r => r.Replace('1', '.').Replace('2', '.')).ToArray();
+        if (biome == "Cave") rows = rows.Select(r => r.Replace(".1", "m1")).ToArray(); // Zeez sleeps by a lamp: lighting it wakes it
         if (center != '.') rows[4] = rows[4].Substring(0, 7) + center + rows[4].Substring(8);
         return rows;
     }
@@ -74,7 +75,7 @@ public static class Layouts
                           "...............", ".#...........#.", "..o.........o..", "..............." }),
         ("Volcano", new[] { "...............", ".v...........v.", "...............", "..2.........2..", "...............",
                             "...............", ".#...........#.", "..v.........v..", "..............." }),
-        ("Cave", new[] { "...............", ".m...........m.", "...............", "..D....1....D..", "...............",
+        ("Cave", new[] { "...............", ".m...........m.", "...............", "..D.........D..", "...............",
                          "...............", ".D...........D.", "..m.........m..", "..............." }),
     };
 }

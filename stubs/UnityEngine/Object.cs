@@ -87,7 +87,16 @@ namespace UnityEngine
                 return true;
             }
         }
-        internal bool InScene => !destroyed && !transform.root.gameObject.template;
+        internal bool InScene
+        {
+            get
+            {
+                // A clone still being made under a scene parent is outside the scene too.
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (t.gameObject.template) return false;
+                return !destroyed;
+            }
+        }
         internal bool Live => InScene && activeInHierarchy;
 
         public void SetActive(bool value)
