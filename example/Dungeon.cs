@@ -78,13 +78,8 @@ public static class Dungeon
         Scenes.Describe.Add(() => "map (col,row biome/specialty):\n" + string.Join("\n", Enumerable.Range(0, 4).Select(row =>
             "        " + string.Join(" | ", Enumerable.Range(0, 4).Select(col => Describe(map, Convert(row * 4 + col)))))));
         Scenes.Watch("camera on screen", () => ScreenAt(cam.transform.position + new Vector3(1.3f, 0, 0)));
-<<<<<<< HEAD
-        TestMovement player = Object.FindObjectOfType<TestMovement>();
-        if (player != null) Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
-        Enemies1.Watch();
-=======
         Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
->>>>>>> main
+        Enemies1.Watch();
         Scenes.Watch("level", () => ProgressManager.Instance == null ? "-" : ProgressManager.Instance.CurrentLevel().ToString());
     }
 

@@ -245,6 +245,23 @@ public class Enemies1Tests
     }
 
     [Fact]
+    public void TitleNeezFlyAtTheBeeHouse()
+    {
+        Play.Start(0, 1);
+        Host.Frame();
+        Vector3 house = Object.FindObjectOfType<BeeHouseTracker>().transform.position;
+        var bees = Object.FindObjectsOfType<NeezBehavior>();
+        float[] before = bees.Select(b => Vector3.Distance(b.transform.position, house)).ToArray();
+        Host.Seconds(2f);
+        for (int i = 0; i < bees.Length; i++)
+        {
+            float after = Vector3.Distance(bees[i].transform.position, house);
+            Assert.True(after < before[i] - 1.5f || after < 1f, $"{before[i]} -> {after}");
+        }
+        Play.Clean();
+    }
+
+    [Fact]
     public void RotBouncesOffThePlayerIsStunnedSpillsAcidAndSplashesOverWater()
     {
         GameObject rot = Start("Rot", 0.6f, -0.3f);
