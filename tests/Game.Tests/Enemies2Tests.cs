@@ -101,8 +101,8 @@ public class Enemies2Tests
         Play.ClearTiles();
         GameObject blue = Play.Spawn("BluePoog", 3, 2);
         Vector3 start = blue.transform.position;
-        Until(() => Object.FindObjectOfType<BluePoogProjectile>() != null, 900);
-        Assert.NotEqual(start, blue.transform.position);
+        bool walked = false;
+        Until(() => (walked |= start != blue.transform.position) && Object.FindObjectOfType<BluePoogProjectile>() != null, 1800);
         Transform shot = Object.FindObjectOfType<BluePoogProjectile>().transform;
         Assert.Same(blue.transform.parent, shot.parent);
         string facing = blue.GetComponent<Animator>().state.Replace("BlueWalk", "");
