@@ -22,6 +22,7 @@ public static class Dungeon
         ['1'] = Kit.Rgb(255, 0, 0), ['2'] = Kit.Rgb(128, 0, 0), ['3'] = Kit.Rgb(0, 128, 128), ['4'] = Kit.Rgb(0, 255, 255),
         ['F'] = Kit.Rgb(255, 128, 255), ['M'] = Kit.Rgb(10, 200, 10), ['J'] = Kit.Rgb(200, 120, 10), ['A'] = Kit.Rgb(100, 10, 200),
         ['f'] = Kit.Rgb(255, 215, 1), ['k'] = Kit.Rgb(61, 41, 21),
+        ['x'] = Kit.Rgb(40, 0, 80), ['X'] = Kit.Rgb(40, 0, 80),
     };
 
     // ScreenGenerator's tiles: the same mapping in every biome.
@@ -31,6 +32,7 @@ public static class Dungeon
         ['L'] = "CrackedTile", ['b'] = "ForestBush", ['l'] = "LeafPile", ['D'] = "Darkness", ['m'] = "Lamp", ['s'] = "Snowball",
         ['o'] = "Decoration", ['v'] = "LavaBubble", ['h'] = "BeeHouse",
         ['f'] = "Water",
+        ['x'] = "Darkness", ['X'] = "Decoration", // one colour, two tiles: a decoration hidden in the dark
     };
 
     // ScreenEnemies' mappings in their index layout: 0-5 start biomes, 6-11 jump biomes, 12-17 fire biomes, two each;
@@ -82,7 +84,9 @@ public static class Dungeon
             "        " + string.Join(" | ", Enumerable.Range(0, 4).Select(col => Describe(map, Convert(row * 4 + col)))))));
         Scenes.Watch("camera on screen", () => ScreenAt(cam.transform.position + new Vector3(1.3f, 0, 0)));
         Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
+        Enemies1.Watch();
         Enemies2.Watch();
+        Town.Watch();
         Scenes.Watch("level", () => ProgressManager.Instance == null ? "-" : ProgressManager.Instance.CurrentLevel().ToString());
         Bosses.Watch();
     }
@@ -97,6 +101,7 @@ public static class Dungeon
         GameObject screen = Kit.Obj("Screen0");
         Kit.Add<ScreenGenerator>(Kit.Obj("Tiles", screen.transform), "screenNum", 0, "colorMappings", TileMappings());
         Kit.Add<ScreenEnemies>(Kit.Obj("Enemies", screen.transform), "screenNum", 0, "colorMappings", EnemyMappings(), "nPrefab", Prefabs.Get("NoEnemy"));
+        Town.Watch();
     }
 
     // The hint box over the top of the screen: BetterTutorials, after UIScript so that UIScript starts first.

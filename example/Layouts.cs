@@ -18,7 +18,7 @@ public static class Layouts
 
     static readonly Dictionary<string, string> Terrain = new Dictionary<string, string>
     {
-        ["Grass"] = "o#", ["Flower"] = "o#", ["Desert"] = "q#", ["Forest"] = "bl", ["Snow"] = "is", ["Cave"] = "Dm",
+        ["Grass"] = "o#", ["Flower"] = "o#", ["Desert"] = "q#", ["Forest"] = "bl", ["Snow"] = "is", ["Cave"] = "xm",
         ["Swamp"] = "~#", ["Volcano"] = "Lv", ["Graveyard"] = "gd", ["Castle"] = "c~",
     };
 
@@ -27,6 +27,7 @@ public static class Layouts
         string terrain = Terrain[biome];
         var rows = Shapes[shape].Select(r => r.Replace('T', terrain[0]).Replace('U', terrain[1])).ToArray();
         if (!enemies) rows = rows.Select(r => r.Replace('1', '.').Replace('2', '.')).ToArray();
+        if (biome == "Cave") rows = rows.Select(r => r.Replace(".1", "m1")).ToArray(); // Zeez sleeps by a lamp: lighting it wakes it
         if (center != '.') rows[4] = rows[4].Substring(0, 7) + center + rows[4].Substring(8);
         // A graveyard's first dug grave on row 7 holds Grimmick (k).
         if (biome == "Graveyard") rows[7] = rows[7].Remove(rows[7].IndexOf('d'), 1).Insert(rows[7].IndexOf('d'), "k");
@@ -78,7 +79,7 @@ public static class Layouts
                           "...............", ".#...........#.", "..o.........o..", "..............." }),
         ("Volcano", new[] { "...............", ".v...........v.", "...............", "..2.........2..", "...............",
                             "...............", ".#...........#.", "..v.........v..", "..............." }),
-        ("Cave", new[] { "...............", ".m...........m.", "...............", "..D....1....D..", "...............",
+        ("Cave", new[] { "...............", ".m...........m.", "...............", "..D.........D..", "...............",
                          "...............", ".D...........D.", "..m.........m..", "..............." }),
     };
 }
