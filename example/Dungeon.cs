@@ -85,7 +85,6 @@ public static class Dungeon
         Scenes.Watch("camera on screen", () => ScreenAt(cam.transform.position + new Vector3(1.3f, 0, 0)));
         Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
         Enemies1.Watch();
-        Enemies2.Watch();
         Town.Watch();
         Scenes.Watch("level", () => ProgressManager.Instance == null ? "-" : ProgressManager.Instance.CurrentLevel().ToString());
         Bosses.Watch();

@@ -197,10 +197,7 @@ public static class Enemies1
 
     static GameObject Enemy(string name, string tag, float size)
     {
-        GameObject e = Kit.Prefab(name, tag);
-        Kit.Sprite(e);
-        Kit.Box(e, size, size, true);
-        return e;
+        return Kit.Block(name, tag, 0, size, true);
     }
 
     // A particle burst that its asset ended after a while.

@@ -5,35 +5,11 @@ using UnityEngine;
 // and Grimmick in its dug grave. ScreenEnemies places them by name from Dungeon.Enemies.
 public static class Enemies2
 {
-    static readonly System.Type[] Kinds =
-    {
-        typeof(PoogBehavior), typeof(RedPoogBehaviorV2), typeof(BluePoogBehavior), typeof(ChillyBehavior), typeof(FinnoBehavior),
-        typeof(BossFinno), typeof(EyemottBehavior), typeof(AirMasterBehavior), typeof(GrimmickBehavior),
-    };
-
-    // What the example prints: these enemies where the camera is (ScreenEnemies keeps only those on), by clip.
-    public static void Watch()
-    {
-        Scenes.Watch("enemies (part 2) here", () => string.Join(", ", Object.FindObjectsOfType<MonoBehaviour>()
-            .Where(b => Kinds.Contains(b.GetType())).Select(Show).DefaultIfEmpty("none"))
-            + (Object.FindObjectOfType<BluePoogProjectile>() != null ? "; a shot flies" : ""));
-    }
-
-    static string Show(MonoBehaviour b)
-    {
-        Animator anim = b.GetComponent<Animator>() ?? b.transform.GetChild(0).GetComponent<Animator>();
-        if (b.CompareTag("Wall")) return b.name + " (a statue)";
-        if (b.GetComponent<Renderer>() is Renderer r && !r.enabled) return b.name + " (hidden)";
-        return b.name + " " + anim.state;
-    }
-
     // A walker: tagged "Enemy" so touching it hurts the player, a 1x1 trigger, a sprite and its first clip.
     static GameObject Enemy(string name, string clip)
     {
-        GameObject e = Kit.Prefab(name, "Enemy");
-        Kit.Sprite(e);
+        GameObject e = Kit.Block(name, "Enemy", trigger: true);
         Kit.Anim(e, clip);
-        Kit.Box(e, 1f, 1f, true);
         return e;
     }
 

@@ -23,6 +23,15 @@ public static class Kit
         return go;
     }
 
+    // A prefab with a blank sprite and a box: the plainest tile, item or enemy.
+    public static GameObject Block(string name, string tag = "Untagged", int layer = 0, float size = 1f, bool trigger = false)
+    {
+        GameObject go = Prefab(name, tag, layer);
+        Sprite(go);
+        Box(go, size, size, trigger);
+        return go;
+    }
+
     // AddComponent, then its serialized fields as name/value pairs.
     public static T Add<T>(GameObject go, params object[] fields) where T : Component, new()
     {

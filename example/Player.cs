@@ -168,10 +168,7 @@ public static class Player
 
     static GameObject Tile(string name, string tag, int layer, bool trigger)
     {
-        GameObject t = Kit.Prefab(name, tag, layer);
-        Kit.Sprite(t);
-        Kit.Box(t, 1f, 1f, trigger);
-        return t;
+        return Kit.Block(name, tag, layer, 1f, trigger);
     }
 
     // Items, by ScreenItems' field names; the fairy's medals carry FireUpgrades.
@@ -190,9 +187,7 @@ public static class Player
 
     static GameObject Item(string name, bool fireUpgrade)
     {
-        GameObject item = Kit.Prefab(name);
-        Kit.Sprite(item);
-        Kit.Box(item, 1f, 1f, true);
+        GameObject item = Kit.Block(name, trigger: true);
         Kit.Add<GetItem>(item, "itemName", name);
         if (fireUpgrade) item.AddComponent<FireUpgrades>();
         return item;
