@@ -109,9 +109,7 @@ public static class Enemies1
         Kit.Sprite(sprite);
         GameObject target = Kit.Obj("Target", m.transform, active: false);
         Kit.Sprite(target);
-        GameObject explosion = Kit.Prefab("Explosion", "Enemy");
-        Kit.Sprite(explosion);
-        Kit.Box(explosion, 1f, 1f, true);
+        GameObject explosion = Kit.Block("Explosion", "Enemy", 0, 1f, true);
         Kit.Sound(explosion, "Explosion", 0.5f).playOnAwake = true;
         Host.Lifetime(explosion, 0.5f, true);
         Kit.Add<MeteorBehavior>(m, "speed", 10f, "MeteorSprite", sprite, "Target", target, "Explosion", explosion);
@@ -137,9 +135,7 @@ public static class Enemies1
         Kit.Sound(bounce, "RotBounce", 0.3f);
         GameObject splash = Kit.Obj("WaterSplash", r.transform);
         splash.AddComponent<ParticleSystem>();
-        GameObject acid = Kit.Prefab("AcidSpill", "Enemy");
-        Kit.Sprite(acid);
-        Kit.Box(acid, 1f, 1f, true);
+        GameObject acid = Kit.Block("AcidSpill", "Enemy", 0, 1f, true);
         acid.transform.localScale = new Vector3(0.1f, 0.1f, 1);
         Kit.Add<AcidSpill>(acid, "growSpeed", 2f, "shrinkSpeed", 1f, "maxScale", 2f, "duration", 2f);
         Kit.Add<RotBehavior>(r, "AcidObj", acid, "BounceObj", bounce, "DeathFX", Prefabs.Get("ExplosionSFX"));

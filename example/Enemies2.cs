@@ -42,9 +42,7 @@ public static class Enemies2
     // Blue Poog's and the fish's shot: it flies along its up until it leaves the screen; its tag hurts.
     static GameObject Shot(string name)
     {
-        GameObject s = Kit.Prefab(name, "Enemy");
-        Kit.Sprite(s);
-        Kit.Box(s, 0.4f, 0.4f, true);
+        GameObject s = Kit.Block(name, "Enemy", 0, 0.4f, true);
         s.AddComponent<BluePoogProjectile>();
         return s;
     }
@@ -109,9 +107,7 @@ public static class Enemies2
     [Prefab("Grimmick")]
     static GameObject Grimmick()
     {
-        GameObject grave = Kit.Prefab("DugGrave", "Grave", 9);
-        Kit.Sprite(grave);
-        Kit.Box(grave, 1f, 1f);
+        GameObject grave = Kit.Block("DugGrave", "Grave", 9, 1f);
         GameObject background = Kit.Obj("SolidBackground", grave.transform, new Vector3(0, 0, 0.05f));
         Kit.Sprite(background).color = Color.clear;
         GameObject grimmick = Kit.Obj("Grimmick", grave.transform, new Vector3(0, 0, -0.05f));

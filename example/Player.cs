@@ -150,9 +150,7 @@ public static class Player
     [Prefab("Fireball")]
     static GameObject Fireball()
     {
-        GameObject f = Kit.Prefab("Fireball", "DragonProjectile");
-        Kit.Sprite(f);
-        Kit.Box(f, 0.5f, 0.5f, true);
+        GameObject f = Kit.Block("Fireball", "DragonProjectile", 0, 0.5f, true);
         f.AddComponent<DragonProjectile>();
         return f;
     }
@@ -197,18 +195,14 @@ public static class Player
     [Prefab("DragonEgg")]
     static GameObject DragonEgg()
     {
-        GameObject egg = Kit.Prefab("DragonEgg", "Egg");
-        Kit.Sprite(egg);
-        Kit.Box(egg, 1f, 1f, true);
+        GameObject egg = Kit.Block("DragonEgg", "Egg", 0, 1f, true);
         return egg;
     }
 
     [Prefab("HeartDrop")]
     static GameObject HeartDrop()
     {
-        GameObject heart = Kit.Prefab("HeartDrop");
-        Kit.Sprite(heart);
-        Kit.Box(heart, 0.5f, 0.5f, true);
+        GameObject heart = Kit.Block("HeartDrop", "Untagged", 0, 0.5f, true);
         heart.AddComponent<HeartPickup>();
         return heart;
     }

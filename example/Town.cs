@@ -42,9 +42,7 @@ public static class Town
     [Prefab("CrackedTile")]
     static GameObject CrackedTile()
     {
-        GameObject tile = Kit.Prefab("CrackedTile");
-        Kit.Sprite(tile);
-        Kit.Box(tile, 1f, 1f, true);
+        GameObject tile = Kit.Block("CrackedTile", "Untagged", 0, 1f, true);
         Animator anim = Kit.Anim(tile, "StationaryCrack");
         anim.AddTransition("StationaryCrack", "BreakingCrack", "triggered");
         anim.AddTransition("BreakingCrack", "DestroyedCrack", 0.5f);
@@ -83,9 +81,7 @@ public static class Town
 
     static GameObject Bush(string name)
     {
-        GameObject bush = Kit.Prefab(name);
-        Kit.Sprite(bush);
-        Kit.Box(bush, 1f, 1f, true);
+        GameObject bush = Kit.Block(name, "Untagged", 0, 1f, true);
         bush.AddComponent<BushBurn>();
         return bush;
     }
@@ -164,9 +160,7 @@ public static class Town
     [Prefab("LavaBubble")]
     static GameObject LavaBubble()
     {
-        GameObject lava = Kit.Prefab("LavaBubble", "Water", 9);
-        Kit.Sprite(lava);
-        Kit.Box(lava, 1f, 1f, true);
+        GameObject lava = Kit.Block("LavaBubble", "Water", 9, 1f, true);
         GameObject bubbles = Kit.Obj("Bubbles", lava.transform, new Vector3(0, 0, -0.1f));
         GameObject a = Kit.Obj("BubbleA", bubbles.transform, new Vector3(-0.2f, 0.2f, -0.1f));
         Kit.Sprite(a);
@@ -182,9 +176,7 @@ public static class Town
     [Prefab("BeeHouse")]
     static GameObject BeeHouse()
     {
-        GameObject house = Kit.Prefab("BeeHouse", "Wall", 8);
-        Kit.Sprite(house);
-        Kit.Box(house, 1f, 1f);
+        GameObject house = Kit.Block("BeeHouse", "Wall", 8, 1f);
         GameObject sign = Kit.Obj("BeeSign", house.transform, new Vector3(0, -0.7f, 0));
         sign.AddComponent<TextMesh>().text = "Bees";
         sign.AddComponent<Renderer>();
