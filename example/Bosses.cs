@@ -106,12 +106,18 @@ public static class Bosses
     }
 
     // A Grim-Jack: follows the player while it wakes, then bites; JackBiting moves on to JackBitten as its clip ends.
-    // Its hitboxes follow its sprite; the harder one snaps again with the first.
+    // Its hitboxes follow its sprite, which the JackBiting clip turns through the three bites; the harder one snaps
+    // again with the first.
     static GameObject GrimJack(string name, Transform room, GameObject backdrop, bool harder)
     {
         GameObject grim = Kit.Obj(name, room, active: false);
-        Kit.Sprite(grim).color = new Color(1, 1, 1, 0);
-        Kit.Anim(grim, "JackWaking").AddTransition("JackBiting", "JackBitten", 0.5f);
+        SpriteRenderer face = Kit.Sprite(grim);
+        face.color = new Color(1, 1, 1, 0);
+        var bites = new[] { new Sprite("GrimJackBite0"), new Sprite("GrimJackBite1"), new Sprite("GrimJackBite2") };
+        Animator anim = Kit.Anim(grim, "JackWaking");
+        anim.AddTransition("JackBiting", "JackBitten", 0.5f);
+        anim.AddFrames("JackWaking", 0.5f, face.sprite);
+        anim.AddFrames("JackBiting", 0.5f, bites);
         GameObject hitboxes = Kit.Obj("Hitboxes", grim.transform, active: false);
         var boxes = new GameObject[3];
         for (int i = 0; i < 3; i++)
@@ -120,7 +126,7 @@ public static class Bosses
             Kit.Box(boxes[i], 1f, 0.6f, true);
         }
         Kit.Add<BossGrimmick>(grim, "harderVariant", harder, "ObjColliders", boxes, "CollidersParent", hitboxes,
-            "solidBackground", backdrop, "potentialSprites", new[] { new Sprite("GrimJackBite0"), new Sprite("GrimJackBite1"), new Sprite("GrimJackBite2") });
+            "solidBackground", backdrop, "potentialSprites", bites);
         return grim;
     }
 

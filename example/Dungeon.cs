@@ -90,11 +90,13 @@ public static class Dungeon
         Bosses.Watch();
     }
 
-    // Scene 0's title room: GenerateMap's title branch picks a title layout for screen 0.
+    // Scene 0's title room: GenerateMap's title branch picks a title layout for screen 0; BGColor gives its biome's colour.
     public static void TitleRoom()
     {
         Kit.Add<ProgressManager>(Kit.Obj("ProgressManager"));
-        Kit.Add<Camera>(Kit.Obj("Main Camera", null, new Vector3(-1.3f, 0, -20), "MainCamera"));
+        GameObject cam = Kit.Obj("Main Camera", null, new Vector3(-1.3f, 0, -20), "MainCamera");
+        Kit.Add<Camera>(cam);
+        Kit.Add<BGColor>(cam, "biomeColors", BiomeColors());
         GenerateMap map = Kit.Add<GenerateMap>(Kit.Obj("MapGenerator"));
         Host.Set(map, "titleLayouts", Layouts.Title.Select(t => new TitleScreens { biome = t.biome, layout = Layout(t.rows) }).ToArray());
         GameObject screen = Kit.Obj("Screen0");
@@ -103,10 +105,11 @@ public static class Dungeon
         Town.Watch();
     }
 
-    // The hint box over the top of the screen: BetterTutorials, after UIScript so that UIScript starts first.
+    // The hint box over the top of the screen: BetterTutorials, after UIScript so that UIScript starts first. It is on
+    // the "Ignore Raycast" layer, out of the enemies' unmasked rays.
     static void Tutorial(GameObject cam)
     {
-        GameObject box = Kit.Obj("Tutorial", cam.transform, cam.transform.position + new Vector3(1.3f, 3.5f, 20));
+        GameObject box = Kit.Obj("Tutorial", cam.transform, cam.transform.position + new Vector3(1.3f, 3.5f, 20), layer: 2);
         Kit.Box(box, 9f, 1.5f, true);
         GameObject text = Kit.Obj("TutorialText", box.transform, box.transform.position);
         text.AddComponent<TextMesh>();
@@ -114,7 +117,7 @@ public static class Dungeon
         var borders = new[] { -4.5f, 4.5f }.Select(x => Kit.Obj("Border", box.transform, box.transform.position + new Vector3(x, 0, 0))).ToArray();
         foreach (GameObject border in borders) Kit.Sprite(border);
         Kit.Add<BetterTutorials>(box, "TutorialText", text, "BorderSprites", borders);
-        Scenes.Watch("hint", () => text.GetComponent<TextMesh>().color.a > 0.01f ? text.GetComponent<TextMesh>().text : "none");
+        Scenes.Watch("hint", () => box.activeSelf && text.GetComponent<TextMesh>().color.a > 0.01f ? text.GetComponent<TextMesh>().text : "none");
     }
 
     // Screen i (GenerateMap's quadrant index) at its column and row.
@@ -166,11 +169,14 @@ public static class Dungeon
         return p;
     }
 
-    // The boss gate, a ThunderLock barrier three tiles wide, shown by door codes 9 and 6.
+    // The boss gate, a ThunderLock barrier three tiles wide, shown by door codes 9 and 6. Its NewWalls stand one tile
+    // further out, in the boss room's own wall line (the barrier is in the next screen's), so they stop the player in a
+    // locked boss room before the screen's edge.
     static GameObject Gate(GameObject parent, Vector3 at, bool across)
     {
         GameObject gate = Piece("Barrier", parent, at);
         gate.transform.rotation = Quaternion.Euler(0, 0, across ? 0 : 90);
+        Child(gate, "NewWalls").transform.position = at + (at - parent.transform.position).normalized;
         // The stand-in's boxes do not turn with the object: a side gate's box is turned here.
         BoxCollider box = gate.GetComponent<BoxCollider>();
         if (box != null && !across) box.size = new Vector3(box.size.y, box.size.x, box.size.z);

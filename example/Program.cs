@@ -34,7 +34,7 @@ public static class Program
         Scenes.Register();
         if (int.TryParse(scene, out int index)) Host.LoadScene(index); else Host.LoadScene(scene);
         var last = new Dictionary<string, string>();
-        string shown = null;
+        int shown = 0;
         for (int f = 1; f <= frames && !Host.QuitRequested; f++)
         {
             foreach (var p in presses)
@@ -42,13 +42,15 @@ public static class Program
                 if (p.frame == f) { Host.Press(p.key); Console.WriteLine($"[{f,5}] press {p.key}"); }
                 if (p.frame + p.hold == f) Host.Release(p.key);
             }
+            int loads = Scenes.Loads;
             Host.Frame();
-            string now = SceneManager.GetActiveScene().name;
-            if (now != shown)
+            // A scene built during this frame starts on the next: it is printed from then.
+            if (Scenes.Loads != loads) continue;
+            if (Scenes.Loads != shown)
             {
-                shown = now;
+                shown = Scenes.Loads;
                 last.Clear();
-                Console.WriteLine($"[{f,5}] scene {SceneManager.GetActiveScene().buildIndex} \"{now}\" loaded");
+                Console.WriteLine($"[{f,5}] scene {SceneManager.GetActiveScene().buildIndex} \"{SceneManager.GetActiveScene().name}\" loaded");
                 foreach (var d in Scenes.Describe.ToArray()) Console.WriteLine("        " + d());
             }
             foreach (var (label, value) in Scenes.Watches.ToArray())

@@ -9,6 +9,8 @@ public static class Scenes
     public static readonly List<(string label, Func<string> value)> Watches = new List<(string, Func<string>)>();
     // Lines the example prints once a scene is built.
     public static readonly List<Func<string>> Describe = new List<Func<string>>();
+    // Scenes built so far, reloads included.
+    public static int Loads;
 
     public static void Register()
     {
@@ -21,7 +23,7 @@ public static class Scenes
 
     public static void Add(int index, string name, Action build)
     {
-        Host.RegisterScene(index, name, () => { Watches.Clear(); Describe.Clear(); build(); });
+        Host.RegisterScene(index, name, () => { Loads++; Watches.Clear(); Describe.Clear(); build(); });
     }
 
     public static void Watch(string label, Func<string> value) { Watches.Add((label, value)); }

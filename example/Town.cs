@@ -128,7 +128,7 @@ public static class Town
         GameObject snow = Kit.Obj("SnowWall", ball.transform, default, "Wall", 8);
         Kit.Sprite(snow);
         Kit.Box(snow, 1f, 1f);
-        snow.AddComponent<SnowFix>();
+        ball.AddComponent<SnowFix>();
         snow.AddComponent<ZRepositioning>();
         Kit.Add<Snowball>(ball, "snowWall", snow);
         return ball;

@@ -103,7 +103,7 @@ public class PoogBehavior : MonoBehaviour
 
     void FixedUpdate()
     {
-        int layerMask = (1 << 9) | (1 << 10);
+        int layerMask = (1 << 8) | (1 << 9) | (1 << 10);
 
         if (allowMove == true) 
         {

@@ -85,7 +85,9 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         class Transition { public string from, to, parameter; public float after; }
+        class Frames { public string state; public float length; public Sprite[] sprites; }
         List<Transition> transitions = new List<Transition>();
+        List<Frames> frames = new List<Frames>();
         public float speed = 1f;
         public string state = "";
         [NonSerialized] string defaultState;
@@ -97,6 +99,8 @@ namespace UnityEngine
         // Host side: what the controller asset held.
         public void AddTransition(string from, string to, float afterSeconds) { transitions.Add(new Transition { from = from, to = to, after = afterSeconds }); }
         public void AddTransition(string from, string to, string parameter) { transitions.Add(new Transition { from = from, to = to, parameter = parameter }); }
+        // Host side: what a state's clip held, its sprites shown in turn over its length.
+        public void AddFrames(string state, float length, params Sprite[] sprites) { frames.Add(new Frames { state = state, length = length, sprites = sprites }); }
 
         public void Play(string s) { if (s != state) { state = s; stateTime = 0; } }
         public void Play(string s, int layer, float normalizedTime) { state = s; stateTime = 0; }
@@ -122,8 +126,10 @@ namespace UnityEngine
                 if (t.from != state) continue;
                 bool go = t.parameter == null ? stateTime >= t.after
                     : triggers.Remove(t.parameter) || (bools.TryGetValue(t.parameter, out bool b) && b);
-                if (go) { state = t.to; stateTime = 0; return; }
+                if (go) { state = t.to; stateTime = 0; break; }
             }
+            Frames f = frames.Find(c => c.state == state);
+            if (f != null) GetComponent<SpriteRenderer>().sprite = f.sprites[Math.Min((int)(stateTime / f.length * f.sprites.Length), f.sprites.Length - 1)];
         }
     }
 

@@ -57,6 +57,7 @@ namespace UnityEngine
     public static class Physics
     {
         const float Touch = 1e-4f;
+        const int Unmasked = ~(1 << 2); // Unity's unmasked casts skip the "Ignore Raycast" layer
         static HashSet<(Component, Component)> pairs = new HashSet<(Component, Component)>();
 
         internal static void Clear() { pairs.Clear(); }
@@ -78,7 +79,7 @@ namespace UnityEngine
             if (o.x > min.x && o.x < max.x && o.y > min.y && o.y < max.y) return -1;
             float t0 = 0, t1 = float.MaxValue;
             if (!Slab(o.x, d.x, min.x, max.x, ref t0, ref t1) || !Slab(o.y, d.y, min.y, max.y, ref t0, ref t1)) return -1;
-            return t0;
+            return t1 > 0 ? t0 : -1; // a ray from a box's edge that points away leaves it
         }
         static bool Slab(float o, float d, float min, float max, ref float t0, ref float t1)
         {
@@ -110,7 +111,7 @@ namespace UnityEngine
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
-            return Nearest(origin, direction, 0, out hitInfo, maxDistance, ~0);
+            return Nearest(origin, direction, 0, out hitInfo, maxDistance, Unmasked);
         }
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -119,7 +120,7 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
         {
             var hits = new List<RaycastHit>();
-            foreach (Box b in Boxes(~0))
+            foreach (Box b in Boxes(Unmasked))
             {
                 float t = Enter(origin, direction, b.min, b.max);
                 if (t >= 0 && t <= maxDistance + 1e-5f) hits.Add(new RaycastHit { collider = b.c, point = origin + direction * t, distance = t });

@@ -41,7 +41,7 @@ public class BossTests
         Assert.True(Part(win, "LockedMagic").activeSelf);
         Burn(papa);
         Assert.False(papa.activeSelf);
-        Defeated(win);
+        Defeated(room, win);
     }
 
     [Fact]
@@ -66,7 +66,9 @@ public class BossTests
         Assert.True(Part(room, "Kraven").activeSelf);
         Until(() => grim1.activeSelf, 200);
         Assert.Equal("Untagged", jack.tag);
+        int health = Object.FindObjectOfType<UIScript>().GetHealth();
         Until(() => grim1.GetComponent<Animator>().state == "JackBitten", 200);
+        Assert.True(Object.FindObjectOfType<UIScript>().GetHealth() < health); // its bite hurts the player it follows
 
         // When it is gone he rises with the lanternal assistants, plunges again at 10 for the second, and rises for good.
         Until(() => Part(room, "LanternalAssistants").activeSelf, 600);
@@ -76,7 +78,7 @@ public class BossTests
         Until(() => jack.CompareTag("Enemy"), 200);
         Burn(jack);
         Assert.False(jack.activeSelf);
-        Defeated(win);
+        Defeated(room, win);
         Assert.True(Part(room, "JackPuddle").transform.localScale.x < 6); // the puddle shrinks away
     }
 
@@ -117,7 +119,7 @@ public class BossTests
             Burn(lil);
         }
         Assert.All(lilMacs, lil => Assert.False(lil.activeSelf));
-        Defeated(win);
+        Defeated(room, win);
     }
 
     static GameObject BossRoom(string name)
@@ -126,16 +128,33 @@ public class BossTests
         return Play.Find(name);
     }
 
-    // As if the player walked in from the next screen: the screens around the boss screen come on (ScreenLoading),
-    // then the camera and the player move onto it (the room's centre), and the player looks up.
+    // As if the player walked in from the next screen: the screens around the boss screen come on (ScreenLoading), the
+    // barrier of a gate into it is broken, then the camera and the player move onto it (the room's centre), and the
+    // player looks up.
     static void Enter(GameObject room)
     {
         Object.FindObjectOfType<ScreenLoading>().GetScreenPos((int)(room.transform.position.x / 17), (int)(room.transform.position.y / -11));
         Host.Frame();
+        Part(Object.FindObjectsOfType<ThunderLock>().First(l => l.gameObject != WinGate(room)).gameObject, "LockedMagic").SetActive(false);
         Camera.main.transform.position = room.transform.position + new Vector3(-1.3f, 0, -20);
         Play.Player.transform.position = room.transform.position + new Vector3(0, -2, 0);
         Object.FindObjectOfType<UIScript>().FireMedal();
         Host.Tap(KeyCode.UpArrow);
+    }
+
+    // The boss locked the room as it started: the entrance gate's NewWalls are up, and the player who walks at them from
+    // inside stays on the boss screen.
+    static void Locked(GameObject room)
+    {
+        GameObject walls = Object.FindObjectsOfType<ThunderLock>().Select(l => Part(l.gameObject, "NewWalls")).Single(w => w.activeSelf);
+        Vector3 way = walls.transform.position - room.transform.position, cam = Camera.main.transform.position;
+        Play.Player.transform.position = room.transform.position + way * 0.6f;
+        KeyCode key = System.Math.Abs(way.x) > System.Math.Abs(way.y) ? (way.x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow) : (way.y < 0 ? KeyCode.DownArrow : KeyCode.UpArrow);
+        Host.Press(key);
+        Host.Seconds(1f);
+        Host.Release(key);
+        Host.Seconds(1f);
+        Assert.Equal(cam, Camera.main.transform.position);
     }
 
     // The player stands below the target's box and breathes fire up into it, until the fire ends.
@@ -147,13 +166,15 @@ public class BossTests
         Host.Frames(61);
     }
 
-    // The boss music fades and the gate from the boss screen to the Win screen has lost its magic lock.
-    static void Defeated(GameObject win)
+    // The boss music fades and the gate from the boss screen to the Win screen has lost its magic lock, while the room
+    // stays locked on the way in.
+    static void Defeated(GameObject room, GameObject win)
     {
         Assert.False(Part(win, "LockedMagic").activeSelf);
         float volume = Music().volume;
         Host.Frames(10);
         Assert.True(Music().volume < volume);
+        Locked(room);
         Play.Clean();
     }
 

@@ -29,11 +29,12 @@ public class Enemies2Tests
     }
 
     [Fact]
-    public void PoogWalksOneToThreeTilesAtATimeAndStopsAtWater()
+    public void PoogWalksOneToThreeTilesAtATimeAndStopsAtWaterAndWalls()
     {
         Play.Start(1, 3);
         Play.ClearTiles();
-        foreach (var (x, y) in new[] { (1, 2), (5, 2), (3, 4), (3, 0) }) Tile("Water", x, y);
+        foreach (var (x, y) in new[] { (1, 2), (3, 4) }) Tile("Water", x, y);
+        foreach (var (x, y) in new[] { (5, 2), (3, 0) }) Tile("Wall", x, y);
         GameObject poog = Play.Spawn("Poog", 3, 2);
         Vector3 start = poog.transform.position;
         float farthest = 0;
@@ -95,14 +96,21 @@ public class Enemies2Tests
     }
 
     [Fact]
-    public void BluePoogWalksAndSometimesShootsWhereItFaces()
+    public void BluePoogWalksTurnsAtWallsAndSometimesShootsWhereItFaces()
     {
-        Play.Start(1, 3);
+        Play.Start(1, 4);
         Play.ClearTiles();
-        GameObject blue = Play.Spawn("BluePoog", 3, 2);
+        // A pen of walls, on the left in the hint box's rows; the screen's edge rule keeps it in on the right and top.
+        foreach (var (x, y) in new[] { (4, 2), (4, 3), (4, 4), (5, 1), (6, 1), (7, 1) }) Tile("Wall", x, y);
+        GameObject blue = Play.Spawn("BluePoog", 6, 3);
         Vector3 start = blue.transform.position;
         bool walked = false;
-        Until(() => (walked |= start != blue.transform.position) && Object.FindObjectOfType<BluePoogProjectile>() != null, 1800);
+        Until(() =>
+        {
+            Vector3 at = blue.transform.position - Play.ScreenCentre;
+            Assert.True(at.x > 4.99f && at.x < 7.01f && at.y > 1.99f && at.y < 4.01f, "left the pen at " + at);
+            return (walked |= start != blue.transform.position) && Object.FindObjectOfType<BluePoogProjectile>() != null;
+        }, 1800);
         Transform shot = Object.FindObjectOfType<BluePoogProjectile>().transform;
         Assert.Same(blue.transform.parent, shot.parent);
         string facing = blue.GetComponent<Animator>().state.Replace("BlueWalk", "");

@@ -152,11 +152,12 @@ public class MapTests
     }
 
     [Fact]
-    public void TitleRoomBuildsATitleLayoutOnScreenZeroWithoutAPlayer()
+    public void TitleRoomBuildsATitleLayoutOnScreenZeroInItsBiomesColourWithoutAPlayer()
     {
         Play.Start(0);
         Host.Frame();
         Assert.Contains(Map.GetBiome(0), Layouts.Title.Select(t => t.biome));
+        Assert.NotEqual(Color.black, Camera.main.backgroundColor);
         Assert.NotNull(Map.GetLayout(0));
         Assert.True(Children(Play.Find("Screen0").transform).Sum(t => t.childCount) > 0);
         Assert.Null(Play.Player);

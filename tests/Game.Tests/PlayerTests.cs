@@ -159,6 +159,11 @@ public class PlayerTests
         Play.Start(1);
         Play.ClearTiles();
         Vector3 entrance = Me.transform.position;
+        Play.Spawn("CrackedTile", -1, 0);
+        Hold(KeyCode.LeftArrow, 0.2f);
+        Host.Seconds(2.2f);
+        Assert.Equal((entrance, 5), (Me.transform.position, UI.GetHealth()));
+
         Play.Spawn("Water", 2, 0);
         Play.Spawn("Water", 3, 0);
         Give("WaterMedal");
@@ -169,7 +174,7 @@ public class PlayerTests
         Assert.Equal(0f, Me.transform.GetChild(0).GetComponent<SpriteRenderer>().color.a);
         Host.Seconds(1.5f);
         Assert.Equal(edge, Me.transform.position);
-        Assert.Equal(5, UI.GetHealth());
+        Assert.Equal(4, UI.GetHealth());
         Assert.True(Me.IsInvuln());
 
         Play.Spawn("Crack", edge.x - Play.ScreenCentre.x, 0);
@@ -177,7 +182,7 @@ public class PlayerTests
         Host.Tap(KeyCode.Z);
         Host.Seconds(2.1f);
         Assert.Equal(entrance, Me.transform.position);
-        Assert.Equal(4, UI.GetHealth());
+        Assert.Equal(3, UI.GetHealth());
         Play.Clean();
     }
 

@@ -42,8 +42,9 @@ public class TownTests
     {
         Play.Start(1, 3);
         Play.ClearTiles();
-        GameObject tile = Tile("CrackedTile", 0, 0);
+        GameObject tile = Tile("CrackedTile", 1, 0);
         GameObject lava = Part(tile, "Lava");
+        Hold(KeyCode.RightArrow, 0.2f);
         Host.Seconds(0.6f);
         Assert.Equal("DestroyedCrack", tile.GetComponent<Animator>().state);
         Assert.Equal(("Water", 9), (lava.tag, lava.layer));
@@ -159,15 +160,17 @@ public class TownTests
     }
 
     [Fact]
-    public void SnowFixPutsTheSnowBackOnAScreenChange()
+    public void SnowFixPutsTheBallBackOnAScreenChangeWithTheSnowAtItsDepth()
     {
         Play.Start(1, 3);
         Play.ClearTiles();
-        GameObject snow = Part(Tile("Snowball", 2, 2), "SnowWall");
-        Vector3 start = snow.transform.position;
+        GameObject ball = Tile("Snowball", 2, 2), snow = Part(ball, "SnowWall");
         Host.Frame();
-        snow.transform.position += new Vector3(0, 1, 0);
+        Vector3 start = snow.transform.position;
+        ball.transform.position += new Vector3(1, 0, 0);
+        Host.Frame();
         ScreenChange();
+        Host.Frame();
         Assert.Equal(start, snow.transform.position);
         Play.Clean();
     }

@@ -458,6 +458,10 @@ public class TestMovement : MonoBehaviour
                         {
                             if(Mathf.Abs(xRelation) <= 0.5f && yRelation >= -0.25f && yRelation <= 0.75f && IsJumping() == false){
                                 transform.position += transform.forward * -0.1f;
+                                if(cracks > 0){
+                                    respawnPos = entrancePos;
+                                    cracks = 0;
+                                }
                                 allowMove = false;
                                 drownTimer = drownLength;
                                 dragonRend.color = new Color(1f, 1f, 1f, 0f);
