@@ -15,30 +15,30 @@ public class BossTests
     {
         Play.Start(1, 5); // Cave and Volcano: Papa
         GameObject room = BossRoom("PapaRoom");
-        Host.Set(Part(room, "Papa").GetComponent<Papa>(), "maxHealth", 4);
+        Host.Set(Play.Part(room, "Papa").GetComponent<Papa>(), "maxHealth", 4);
         Enter(room);
-        GameObject papa = Part(room, "Papa"), win = WinGate(room);
+        GameObject papa = Play.Part(room, "Papa"), win = WinGate(room);
         UIScript ui = Object.FindObjectOfType<UIScript>();
 
-        Burn(Part(room, "PapaTrigger"));
-        Assert.True(Part(room, "PapaLamps").activeSelf);
-        Assert.False(Part(room, "PapaDarkness").activeSelf);
+        Burn(Play.Part(room, "PapaTrigger"));
+        Assert.True(Play.Part(room, "PapaLamps").activeSelf);
+        Assert.False(Play.Part(room, "PapaDarkness").activeSelf);
         Assert.Equal("BossFight", Music().clip.name);
 
         Burn(papa);
-        Assert.True(Part(room, "Pugu1").activeSelf && Part(room, "Pugu2").activeSelf);
-        Assert.False(Part(room, "PuguDarkness").activeSelf);
+        Assert.True(Play.Part(room, "Pugu1").activeSelf && Play.Part(room, "Pugu2").activeSelf);
+        Assert.False(Play.Part(room, "PuguDarkness").activeSelf);
         Burn(papa);
-        Assert.True(Part(room, "Snooz1").activeSelf);
-        Assert.False(Part(room, "Snooz2").activeSelf);
+        Assert.True(Play.Part(room, "Snooz1").activeSelf);
+        Assert.False(Play.Part(room, "Snooz2").activeSelf);
         Burn(papa);
-        Assert.True(Part(room, "Snooz2").activeSelf);
+        Assert.True(Play.Part(room, "Snooz2").activeSelf);
 
         // Awake for four seconds, he roars: the ring from his mouth throws back the player below him.
-        Until(() => ui.GetHealth() < 6, 100);
+        Play.Until(() => ui.GetHealth() < 6, 100);
         Assert.NotNull(Object.FindObjectOfType<RoarBehavior>());
-        Host.Seconds(0.1f);
-        Assert.True(Part(win, "LockedMagic").activeSelf);
+        Play.Seconds(0.1f);
+        Assert.True(Play.Part(win, "LockedMagic").activeSelf);
         Burn(papa);
         Assert.False(papa.activeSelf);
         Defeated(room, win);
@@ -49,10 +49,10 @@ public class BossTests
     {
         Play.Start(1, 1); // Snow: Jack
         GameObject room = BossRoom("JackRoom");
-        GameObject jack = Part(room, "Jack"), grim1 = Part(room, "GrimJack1"), grim2 = Part(room, "GrimJack2");
+        GameObject jack = Play.Part(room, "Jack"), grim1 = Play.Part(room, "GrimJack1"), grim2 = Play.Part(room, "GrimJack2");
         Host.Set(jack.GetComponent<JackBehavior>(), "maxHealth", 1);
         Host.Set(jack.GetComponent<JackBehavior>(), "spawnSpeed", 3f);
-        Host.Set(Part(room, "JackPuddle").GetComponent<JackPuddle>(), "growDelay", 0f);
+        Host.Set(Play.Part(room, "JackPuddle").GetComponent<JackPuddle>(), "growDelay", 0f);
         foreach (GameObject grim in new[] { grim1, grim2 }) Host.Set(grim.GetComponent<BossGrimmick>(), "wakingLength", 0.5f);
         Enter(room);
         GameObject win = WinGate(room);
@@ -60,26 +60,26 @@ public class BossTests
 
         // The puddle grows and stops the lantern spawner; the pumpkin sinks; Jack rises, takes the Enemy tag
         // and, at no more than 25 health, plunges for the first Grim-Jack.
-        Until(() => !Part(room, "LanternalSpawner").activeSelf, 400);
-        Until(() => !Part(room, "PumpkinLanternals").activeSelf, 100);
-        Until(() => jack.CompareTag("Enemy"), 200);
-        Assert.True(Part(room, "Kraven").activeSelf);
-        Until(() => grim1.activeSelf, 200);
+        Play.Until(() => !Play.Part(room, "LanternalSpawner").activeSelf, 400);
+        Play.Until(() => !Play.Part(room, "PumpkinLanternals").activeSelf, 100);
+        Play.Until(() => jack.CompareTag("Enemy"), 200);
+        Assert.True(Play.Part(room, "Kraven").activeSelf);
+        Play.Until(() => grim1.activeSelf, 200);
         Assert.Equal("Untagged", jack.tag);
         int health = Object.FindObjectOfType<UIScript>().GetHealth();
-        Until(() => grim1.GetComponent<Animator>().state == "JackBitten", 200);
+        Play.Until(() => grim1.GetComponent<Animator>().state == "JackBitten", 200);
         Assert.True(Object.FindObjectOfType<UIScript>().GetHealth() < health); // its bite hurts the player it follows
 
         // When it is gone he rises with the lanternal assistants, plunges again at 10 for the second, and rises for good.
-        Until(() => Part(room, "LanternalAssistants").activeSelf, 600);
+        Play.Until(() => Play.Part(room, "LanternalAssistants").activeSelf, 600);
         Assert.False(grim1.activeSelf);
-        Until(() => grim2.activeSelf, 300);
-        Until(() => !grim2.activeSelf, 600);
-        Until(() => jack.CompareTag("Enemy"), 200);
+        Play.Until(() => grim2.activeSelf, 300);
+        Play.Until(() => !grim2.activeSelf, 600);
+        Play.Until(() => jack.CompareTag("Enemy"), 200);
         Burn(jack);
         Assert.False(jack.activeSelf);
         Defeated(room, win);
-        Assert.True(Part(room, "JackPuddle").transform.localScale.x < 6); // the puddle shrinks away
+        Assert.True(Play.Part(room, "JackPuddle").transform.localScale.x < 6); // the puddle shrinks away
     }
 
     [Fact]
@@ -87,9 +87,9 @@ public class BossTests
     {
         Play.Start(1, 2); // Swamp: Mac
         GameObject room = BossRoom("MacRoom");
-        GameObject mega = Part(room, "MegaMac");
-        var bigMacs = Enumerable.Range(1, 4).Select(i => Part(room, "BigMac" + i)).ToArray();
-        var lilMacs = bigMacs.SelectMany(b => new[] { Part(b, "LilMac1"), Part(b, "LilMac2") }).ToArray();
+        GameObject mega = Play.Part(room, "MegaMac");
+        var bigMacs = Enumerable.Range(1, 4).Select(i => Play.Part(room, "BigMac" + i)).ToArray();
+        var lilMacs = bigMacs.SelectMany(b => new[] { Play.Part(b, "LilMac1"), Play.Part(b, "LilMac2") }).ToArray();
         Host.Set(mega.GetComponent<MegaMac>(), "maxHealth", 1);
         Host.Set(mega.GetComponent<MegaMac>(), "maxDeathHops", 1);
         foreach (GameObject big in bigMacs) Host.Set(big.GetComponent<BigMac>(), "maxHealth", 1);
@@ -97,25 +97,25 @@ public class BossTests
         Enter(room);
         GameObject win = WinGate(room);
 
-        Burn(Part(room, "MegaLeafPile"));
-        Assert.Null(Part(room, "MegaLeafPile"));
+        Burn(Play.Part(room, "MegaLeafPile"));
+        Assert.Null(Play.Part(room, "MegaLeafPile"));
         Assert.Equal("BossFight", Music().clip.name);
-        Until(() => mega.CompareTag("Enemy"), 100);
+        Play.Until(() => mega.CompareTag("Enemy"), 100);
         Burn(mega);
         // Beaten, it hops to the centre and splits; each BigMac lands on its diamond point, then splits in two.
-        Until(() => bigMacs.All(b => b.activeSelf), 400);
+        Play.Until(() => bigMacs.All(b => b.activeSelf), 400);
         Assert.False(mega.activeSelf);
         foreach (GameObject big in bigMacs)
         {
-            Until(() => big.CompareTag("Enemy"), 200);
+            Play.Until(() => big.CompareTag("Enemy"), 200);
             Burn(big);
             Assert.False(big.activeSelf);
         }
         Assert.All(lilMacs, lil => Assert.True(lil.activeSelf));
-        Host.Seconds(3f); // a LilMac cannot be hurt before its first landing
+        Play.Seconds(3f); // a LilMac cannot be hurt before its first landing
         foreach (GameObject lil in lilMacs.Where(l => l.activeSelf))
         {
-            Assert.True(Part(win, "LockedMagic").activeSelf);
+            Assert.True(Play.Part(win, "LockedMagic").activeSelf);
             Burn(lil);
         }
         Assert.All(lilMacs, lil => Assert.False(lil.activeSelf));
@@ -135,25 +135,25 @@ public class BossTests
     {
         Object.FindObjectOfType<ScreenLoading>().GetScreenPos((int)(room.transform.position.x / 17), (int)(room.transform.position.y / -11));
         Host.Frame();
-        Part(Object.FindObjectsOfType<ThunderLock>().First(l => l.gameObject != WinGate(room)).gameObject, "LockedMagic").SetActive(false);
+        Play.Part(Object.FindObjectsOfType<ThunderLock>().First(l => l.gameObject != WinGate(room)).gameObject, "LockedMagic").SetActive(false);
         Camera.main.transform.position = room.transform.position + new Vector3(-1.3f, 0, -20);
         Play.Player.transform.position = room.transform.position + new Vector3(0, -2, 0);
         Object.FindObjectOfType<UIScript>().FireMedal();
-        Host.Tap(KeyCode.UpArrow);
+        Play.Tap(KeyCode.UpArrow);
     }
 
     // The boss locked the room as it started: the entrance gate's NewWalls are up, and the player who walks at them from
     // inside stays on the boss screen.
     static void Locked(GameObject room)
     {
-        GameObject walls = Object.FindObjectsOfType<ThunderLock>().Select(l => Part(l.gameObject, "NewWalls")).Single(w => w.activeSelf);
+        GameObject walls = Object.FindObjectsOfType<ThunderLock>().Select(l => Play.Part(l.gameObject, "NewWalls")).Single(w => w.activeSelf);
         Vector3 way = walls.transform.position - room.transform.position, cam = Camera.main.transform.position;
         Play.Player.transform.position = room.transform.position + way * 0.6f;
         KeyCode key = System.Math.Abs(way.x) > System.Math.Abs(way.y) ? (way.x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow) : (way.y < 0 ? KeyCode.DownArrow : KeyCode.UpArrow);
         Host.Press(key);
-        Host.Seconds(1f);
+        Play.Seconds(1f);
         Host.Release(key);
-        Host.Seconds(1f);
+        Play.Seconds(1f);
         Assert.Equal(cam, Camera.main.transform.position);
     }
 
@@ -162,17 +162,17 @@ public class BossTests
     {
         Vector3 centre = target.transform.position + target.GetComponent<BoxCollider>().center;
         Play.Player.transform.position = centre - new Vector3(0, 1.5f, 0);
-        Host.Tap(KeyCode.Space);
-        Host.Frames(61);
+        Play.Tap(KeyCode.Space);
+        Play.Frames(61);
     }
 
     // The boss music fades and the gate from the boss screen to the Win screen has lost its magic lock, while the room
     // stays locked on the way in.
     static void Defeated(GameObject room, GameObject win)
     {
-        Assert.False(Part(win, "LockedMagic").activeSelf);
+        Assert.False(Play.Part(win, "LockedMagic").activeSelf);
         float volume = Music().volume;
-        Host.Frames(10);
+        Play.Frames(10);
         Assert.True(Music().volume < volume);
         Locked(room);
         Play.Clean();
@@ -186,20 +186,4 @@ public class BossTests
 
     static AudioSource Music() { return Object.FindObjectOfType<MusicController>().GetComponent<AudioSource>(); }
 
-    static void Until(Func<bool> done, int frames)
-    {
-        for (int i = 0; i < frames && !done(); i++) Host.Frame();
-        Assert.True(done());
-    }
-
-    static GameObject Part(GameObject root, string name)
-    {
-        return Host.Objects().FirstOrDefault(g => g.name == name && Under(g.transform, root.transform));
-    }
-
-    static bool Under(Transform t, Transform root)
-    {
-        for (; t != null; t = t.parent) if (t == root) return true;
-        return false;
-    }
 }

@@ -22,36 +22,20 @@ public class Enemies1Tests
         return Play.Spawn(prefab, x, y);
     }
 
-    // A tile as ScreenGenerator places it.
-    static GameObject Tile(string prefab, float x, float y)
-    {
-        GameObject t = Object.Instantiate(Prefabs.Get(prefab), Play.ScreenCentre + new Vector3(x, y, 0), Quaternion.identity, Play.OnScreen<ScreenGenerator>().transform);
-        t.name = prefab;
-        return t;
-    }
-
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++) Host.Frame();
-        return done();
-    }
-
     static void Near(Vector3 want, GameObject g) { Assert.True(At(g) == want, $"{g.name} at {At(g)}, not {want}"); }
-
-    static void Breathe(float seconds = 0f) { Host.Tap(KeyCode.Space); Host.Seconds(seconds); }
 
     [Fact]
     public void BanditHopsAKnightMoveHidesInALeafPileAndFireFlushesIt()
     {
         GameObject bandit = Start("Bandit", 2, 0);
-        foreach (var (x, y) in new[] { (3, 2), (4, 1), (4, -1), (3, -2), (1, -2), (0, 1), (1, 2) }) Tile("Wall", x, y);
-        Kit.Box(Kit.Obj("LeafPile", null, Play.ScreenCentre + new Vector3(0, -1, 0)), 1, 1, true);
+        foreach (var (x, y) in new[] { (3, 2), (4, 1), (4, -1), (3, -2), (1, -2), (0, 1), (1, 2) }) Play.Tile("Wall", x, y);
+        Play.Tile("LeafPile", 0, -1);
         GameObject sprite = bandit.transform.GetChild(0).gameObject;
 
-        Assert.True(Until(() => State(sprite) == "BanditEyes", 6));
+        Play.Until(() => State(sprite) == "BanditEyes", 360);
         Near(new Vector3(0, -1, 0), bandit);
-        Host.Seconds(0.3f);
-        Breathe(0.6f);
+        Play.Seconds(0.3f);
+        Play.Breathe(0.6f);
         Assert.False(At(bandit) == new Vector3(0, -1, 0));
         Assert.Equal(Color.white, sprite.GetComponent<SpriteRenderer>().color);
         Play.Clean();
@@ -61,11 +45,11 @@ public class Enemies1Tests
     public void BanditWalledInTakesFourFlamesAndDies()
     {
         GameObject bandit = Start("Bandit", 0, -1);
-        foreach (var (x, y) in new[] { (1, 1), (2, 0), (2, -2), (1, -3), (-1, -3), (-2, -2), (-2, 0), (-1, 1) }) Tile("Wall", x, y);
-        for (int i = 0; i < 3; i++) Breathe(1.05f);
+        foreach (var (x, y) in new[] { (1, 1), (2, 0), (2, -2), (1, -3), (-1, -3), (-2, -2), (-2, 0), (-1, 1) }) Play.Tile("Wall", x, y);
+        for (int i = 0; i < 3; i++) Play.Breathe(1.05f);
         Assert.True(bandit.activeSelf);
         Near(new Vector3(0, -1, 0), bandit);
-        Breathe(0.05f);
+        Play.Breathe(0.05f);
         Assert.False(bandit.activeSelf);
         Assert.Equal(1, DeathFX);
         Play.Clean();
@@ -77,20 +61,20 @@ public class Enemies1Tests
         GameObject goop = Start("Goop", 0, -1);
         GameObject wanderer = Play.Spawn("Goop", 5, 2);
         Host.Frame();
-        Breathe(0.05f);
+        Play.Breathe(0.05f);
         Assert.False(goop.activeSelf);
         Assert.Equal(1, DeathFX);
-        Host.Seconds(0.45f);
+        Play.Seconds(0.45f);
         var small = Object.FindObjectsOfType<GoopBehavior>().Where(g => g.name == "smallGoop(Clone)").Select(g => At(g.gameObject) - new Vector3(0, -1, 0)).ToArray();
         Assert.Equal(2, small.Length);
         Assert.NotEqual(small[0], small[1]);
         Assert.All(small, d => { Assert.Equal(1f, d.magnitude, 4); Assert.True(d.y <= 0); });
 
-        Host.Seconds(0.95f);
+        Play.Seconds(0.95f);
         Vector3 moved = At(wanderer) - new Vector3(5, 2, 0);
         Assert.Equal(1f, Mathf.Abs(moved.x) + Mathf.Abs(moved.y), 4);
         Camera.main.transform.position += new Vector3(17, 0, 0);
-        Host.Frames(2);
+        Play.Frames(2);
         Assert.Equal(0, Count("smallGoop(Clone)"));
         Play.Clean();
     }
@@ -99,19 +83,19 @@ public class Enemies1Tests
     public void LanternalTurnsAtAWallAndAmbushesThePlayerFromATeleport()
     {
         GameObject patrol = Start("Lanternal", -3, 2);
-        Tile("Wall", -1, 2);
+        Play.Tile("Wall", -1, 2);
         GameObject lanternal = Play.Spawn("Lanternal", -2, 0);
         GameObject sprite = lanternal.transform.GetChild(0).gameObject;
         Assert.Equal("HoodedRight", State(patrol.transform.GetChild(0).gameObject));
 
-        Host.Seconds(1.4f);
+        Play.Seconds(1.4f);
         Assert.Equal(5, UI.GetHealth());
         Assert.False(sprite.activeSelf);
         Assert.Equal(1, Count("TeleportParticleA(Clone)"));
-        Host.Seconds(0.8f);
+        Play.Seconds(0.8f);
         Assert.Equal("HoodedLeft", State(patrol.transform.GetChild(0).gameObject));
 
-        Assert.True(Until(() => sprite.activeSelf, 2.5f));
+        Play.Until(() => sprite.activeSelf, 150);
         Assert.StartsWith("Unhooded", State(sprite));
         Assert.Equal(2.5f, Vector3.Distance(lanternal.transform.position, Play.Player.transform.position), 3);
         Play.Clean();
@@ -126,16 +110,16 @@ public class Enemies1Tests
         Host.Set(pumpkin.GetComponent<PumpkinDelivery>(), "LanternalSpawner", spawner);
         Host.Set(pumpkin.GetComponent<PumpkinDelivery>(), "PuddleMask", Kit.Obj("PuddleMask", null, Play.ScreenCentre));
 
-        Host.Seconds(2.05f);
+        Play.Seconds(2.05f);
         Near(new Vector3(0, 3, 0), Play.Find("CutsceneLanternal(Clone)"));
-        Host.Seconds(1f);
+        Play.Seconds(1f);
         Assert.True(Count("CutsceneLanternal(Clone)") >= 2);
         Near(new Vector3(0, 1, 0), pumpkin);
 
         spawner.SetActive(false);
-        Host.Seconds(1.05f);
+        Play.Seconds(1.05f);
         Assert.False(pumpkin.activeSelf);
-        Host.Seconds(1f);
+        Play.Seconds(1f);
         Assert.Equal(0, Count("CutsceneLanternal(Clone)"));
         Play.Clean();
     }
@@ -144,14 +128,14 @@ public class Enemies1Tests
     public void LeftyTurnsLeftAtWallsAndItsShellBlocksFireFromBehind()
     {
         GameObject lefty = Start("Lefty", 0, -1);
-        Tile("Wall", -1, -1);
-        Tile("Wall", 0, -3);
+        Play.Tile("Wall", -1, -1);
+        Play.Tile("Wall", 0, -3);
         Host.Frame();
         Assert.Equal("LeftyDown", State(lefty));
-        Breathe(0.05f);
+        Play.Breathe(0.05f);
         Assert.True(lefty.transform.GetChild(0).GetComponent<AudioSource>().isPlaying);
         Assert.Equal(Color.white, lefty.GetComponent<SpriteRenderer>().color);
-        Assert.True(Until(() => State(lefty) == "LeftyRight", 2.5f));
+        Play.Until(() => State(lefty) == "LeftyRight", 150);
         Assert.Equal(-2f, At(lefty).y, 1);
         Play.Clean();
     }
@@ -160,12 +144,12 @@ public class Enemies1Tests
     public void LeftyHitFromTheSideThreeTimesDies()
     {
         GameObject lefty = Start("Lefty", 1, -1);
-        Host.Seconds(0.25f);
-        Breathe(0.1f);
+        Play.Seconds(0.25f);
+        Play.Breathe(0.1f);
         Assert.NotEqual(Color.white, lefty.GetComponent<SpriteRenderer>().color);
-        Host.Seconds(0.95f);
-        Breathe(1.05f);
-        Breathe(0.05f);
+        Play.Seconds(0.95f);
+        Play.Breathe(1.05f);
+        Play.Breathe(0.05f);
         Assert.False(lefty.activeSelf);
         Assert.Equal(1, DeathFX);
         Play.Clean();
@@ -177,7 +161,7 @@ public class Enemies1Tests
         GameObject locke = Start("Locke", 4, 2);
         Host.Frame();
         Assert.Equal(0.5f, locke.transform.position.z);
-        Host.Seconds(2.2f);
+        Play.Seconds(2.2f);
         Assert.Equal(-4f, locke.transform.position.z, 3);
         Assert.Equal(-0.5f, locke.transform.GetChild(0).localPosition.y, 3);
 
@@ -185,11 +169,11 @@ public class Enemies1Tests
         Host.Frame();
         Vector3 heading = locke.transform.position - from;
         UI.WaterMedal();
-        Host.Tap(KeyCode.Z);
-        Host.Frames(2);
+        Play.Tap(KeyCode.Z);
+        Play.Frames(2);
         Assert.True(Play.Player.IsJumping());
         locke.transform.position = Play.Player.transform.position - new Vector3(Math.Sign(heading.x), Math.Sign(heading.y), 0) * 0.9f;
-        Host.Seconds(0.2f);
+        Play.Seconds(0.2f);
         Assert.Equal(5, UI.GetHealth());
         Play.Clean();
     }
@@ -213,19 +197,19 @@ public class Enemies1Tests
     public void MagnalEruptsAMeteorThatFallsOnThePlayersSpotAndExplodes()
     {
         GameObject magnal = Start("Magnal", 4, 0);
-        Host.Seconds(1.55f);
+        Play.Seconds(1.55f);
         Assert.Equal("MagnalErupt", State(magnal));
-        Assert.True(Until(() => Play.Find("Meteor(Clone)") != null, 1.6f));
+        Play.Until(() => Play.Find("Meteor(Clone)") != null, 96);
         GameObject meteor = Play.Find("Meteor(Clone)");
         Near(new Vector3(4, 0, 0), meteor);
 
         GameObject target = meteor.transform.GetChild(1).gameObject;
-        Assert.True(Until(() => target.activeSelf, 1.2f));
+        Play.Until(() => target.activeSelf, 72);
         Vector3 spot = Play.Player.transform.position;
         Assert.Equal((Vector2)spot, (Vector2)target.transform.position);
-        Assert.True(Until(() => meteor == null, 1.3f));
+        Play.Until(() => meteor == null, 78);
         Assert.Equal((Vector2)spot, (Vector2)Play.Find("Explosion(Clone)").transform.position);
-        Host.Frames(2);
+        Play.Frames(2);
         Assert.Equal(5, UI.GetHealth());
         Play.Clean();
     }
@@ -235,10 +219,10 @@ public class Enemies1Tests
     {
         GameObject neez = Start("Neez", 0, -4);
         float before = Vector3.Distance(neez.transform.position, Play.Player.transform.position);
-        Host.Seconds(1f);
+        Play.Seconds(1f);
         Assert.True(before - Vector3.Distance(neez.transform.position, Play.Player.transform.position) > 1f);
-        Breathe();
-        Assert.True(Until(() => !neez.activeSelf, 1f));
+        Play.Breathe();
+        Play.Until(() => !neez.activeSelf, 60);
         Assert.Equal(1, DeathFX);
         Assert.Equal(6, UI.GetHealth());
         Play.Clean();
@@ -251,8 +235,9 @@ public class Enemies1Tests
         Host.Frame();
         Vector3 house = Object.FindObjectOfType<BeeHouseTracker>().transform.position;
         var bees = Object.FindObjectsOfType<NeezBehavior>();
+        Assert.NotEmpty(bees);
         float[] before = bees.Select(b => Vector3.Distance(b.transform.position, house)).ToArray();
-        Host.Seconds(2f);
+        Play.Seconds(2f);
         for (int i = 0; i < bees.Length; i++)
         {
             float after = Vector3.Distance(bees[i].transform.position, house);
@@ -265,17 +250,17 @@ public class Enemies1Tests
     public void RotBouncesOffThePlayerIsStunnedSpillsAcidAndSplashesOverWater()
     {
         GameObject rot = Start("Rot", 0.6f, -0.3f);
-        Host.Frames(3);
+        Play.Frames(3);
         Assert.Equal("RotPause", State(rot));
         Assert.True(rot.transform.GetChild(0).GetComponent<AudioSource>().isPlaying);
         Assert.Equal(6, UI.GetHealth());
-        Assert.True(Until(() => Count("AcidSpill(Clone)") == 1, 1.7f));
+        Play.Until(() => Count("AcidSpill(Clone)") == 1, 102);
         Assert.Equal((Vector2)rot.transform.position, (Vector2)Play.Find("AcidSpill(Clone)").transform.position);
-        Assert.True(Until(() => State(rot) == "RotSpin", 1.6f));
+        Play.Until(() => State(rot) == "RotSpin", 96);
 
         GameObject wet = Play.Spawn("Rot", 4, 2);
-        Tile("Water", 4, 2);
-        Host.Frames(2);
+        Play.Tile("Water", 4, 2);
+        Play.Frames(2);
         Assert.Equal(100f, wet.transform.GetChild(1).GetComponent<ParticleSystem>().emission.rateOverTime.constant);
         Play.Clean();
     }
@@ -288,14 +273,14 @@ public class Enemies1Tests
         GameObject papa = Kit.Obj("Papa");
         foreach (GameObject s in new[] { walker, doomed }) Host.Set(s.GetComponent<SnoozBehavior>(), "PapaObj", papa);
         Host.Frame();
-        Breathe();
-        Assert.True(Until(() => At(doomed).y > 2.5f, 0.1f));
+        Play.Breathe();
+        Play.Until(() => At(doomed).y > 2.5f, 6);
         Assert.True(doomed.activeSelf);
         Assert.Equal(5f, Mathf.Abs(At(doomed).x), 4);
         Assert.Equal(1, DeathFX);
 
-        Assert.True(Until(() => At(walker) == new Vector3(3, -1, 0), 1f));
-        Assert.True(Until(() => At(walker) == new Vector3(2, -1, 0), 0.6f));
+        Play.Until(() => At(walker) == new Vector3(3, -1, 0), 60);
+        Play.Until(() => At(walker) == new Vector3(2, -1, 0), 36);
         Assert.Equal("SnoozWalkLeft", State(walker));
         Play.Clean();
     }
@@ -311,16 +296,16 @@ public class Enemies1Tests
         Host.Frame();
         Assert.Equal(0f, look.color.a);
         Assert.Equal("Snoring2", State(snoring));
-        Breathe(0.05f);
+        Play.Breathe(0.05f);
         Assert.Equal(new Color(1, 1, 1, 0), look.color);
 
-        Host.Seconds(1f);
+        Play.Seconds(1f);
         light.SetActive(true);
-        Host.Frames(2);
+        Play.Frames(2);
         Assert.False(snoring.activeSelf);
         Assert.Equal(1f, look.color.a);
         Assert.True(zeez.GetComponent<SpriteMask>().enabled);
-        Assert.True(Until(() => At(zeez) == Vector3.zero, 0.6f));
+        Play.Until(() => At(zeez) == Vector3.zero, 36);
         Play.Clean();
     }
 }

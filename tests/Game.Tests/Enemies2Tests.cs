@@ -7,34 +7,13 @@ public class Enemies2Tests
 {
     static UIScript UI => Object.FindObjectOfType<UIScript>();
 
-    // A tile of the camera's screen, (x, y) tiles from its centre.
-    static GameObject Tile(string prefab, float x, float y)
-    {
-        return Object.Instantiate(Prefabs.Get(prefab), Play.ScreenCentre + new Vector3(x, y, 0), Quaternion.identity, Play.OnScreen<ScreenGenerator>().transform);
-    }
-
-    // The player's fire as the enemies meet it: a "DragonFlame" trigger.
-    static GameObject Flame(Vector3 at)
-    {
-        GameObject flame = new GameObject("Flame") { tag = "DragonFlame" };
-        flame.transform.position = at;
-        flame.AddComponent<BoxCollider>().isTrigger = true;
-        return flame;
-    }
-
-    static void Until(System.Func<bool> done, int frames)
-    {
-        for (int i = 0; i < frames && !done(); i++) Host.Frame();
-        Assert.True(done());
-    }
-
     [Fact]
     public void PoogWalksOneToThreeTilesAtATimeAndStopsAtWaterAndWalls()
     {
         Play.Start(1, 3);
         Play.ClearTiles();
-        foreach (var (x, y) in new[] { (1, 2), (3, 4) }) Tile("Water", x, y);
-        foreach (var (x, y) in new[] { (5, 2), (3, 0) }) Tile("Wall", x, y);
+        foreach (var (x, y) in new[] { (1, 2), (3, 4) }) Play.Tile("Water", x, y);
+        foreach (var (x, y) in new[] { (5, 2), (3, 0) }) Play.Tile("Wall", x, y);
         GameObject poog = Play.Spawn("Poog", 3, 2);
         Vector3 start = poog.transform.position;
         float farthest = 0;
@@ -54,19 +33,18 @@ public class Enemies2Tests
     public void PoogDiesToTwoFlamesAndIsBackWhenItsScreenIsEnteredAgain()
     {
         Play.Start(1, 3);
-        GameObject poog = Play.Spawn("Poog", 3, 2);
-        GameObject flame = Flame(poog.transform.position);
-        flame.transform.localScale = new Vector3(5, 5, 1);
-        Host.Frame();
-        flame.SetActive(false);
-        Host.Frame();
+        GameObject poog = Play.Spawn("Poog", 0, -1);
+        Play.ClearTiles();
+        UI.FireMedal();
+        // Walls keep it on the tile below the player, where the player's fire (facing down) reaches.
+        foreach (var (x, y) in new[] { (-1, -1), (1, -1), (0, -2) }) Play.Tile("Wall", x, y);
+        Play.Breathe(1.05f);
         Assert.True(poog.activeSelf);
-        flame.SetActive(true);
-        Host.Frames(2);
+        Play.Breathe(0.1f);
         Assert.False(poog.activeSelf);
         Assert.NotNull(Play.Find("EnemyPoof(Clone)"));
+        Play.Seconds(1f);
 
-        Object.Destroy(flame);
         Transform cam = Camera.main.transform;
         cam.position += new Vector3(17, 0, 0);
         Host.Frame();
@@ -81,15 +59,15 @@ public class Enemies2Tests
     {
         Play.Start(1, 3);
         Play.ClearTiles();
-        for (int y = 1; y < 5; y++) { Tile("Wall", -1, y); Tile("Wall", 1, y); }
+        for (int y = 1; y < 5; y++) { Play.Tile("Wall", -1, y); Play.Tile("Wall", 1, y); }
         GameObject diggit = Play.Spawn("Diggit", 0, 3);
         var red = diggit.GetComponent<RedPoogBehaviorV2>();
         Assert.True(red.IsDigging());
-        Until(() => !red.IsDigging(), 300);
+        Play.Until(() => !red.IsDigging(), 300);
         Assert.Equal("RedWalkDown", diggit.GetComponent<Animator>().state);
         Assert.Equal(new Vector3(0.9f, 0.9f, 1f), diggit.GetComponent<BoxCollider>().size);
         Assert.Single(Host.Objects(), g => g.name == "SandBurst(Clone)");
-        Until(() => red.IsDigging(), 200);
+        Play.Until(() => red.IsDigging(), 200);
         Assert.Equal(Play.ScreenCentre.y - 4, diggit.transform.position.y, 3);
         Assert.Equal(new Vector3(0.6f, 0.4f, 1f), diggit.GetComponent<BoxCollider>().size);
         Play.Clean();
@@ -101,11 +79,11 @@ public class Enemies2Tests
         Play.Start(1, 4);
         Play.ClearTiles();
         // A pen of walls, on the left in the hint box's rows; the screen's edge rule keeps it in on the right and top.
-        foreach (var (x, y) in new[] { (4, 2), (4, 3), (4, 4), (5, 1), (6, 1), (7, 1) }) Tile("Wall", x, y);
+        foreach (var (x, y) in new[] { (4, 2), (4, 3), (4, 4), (5, 1), (6, 1), (7, 1) }) Play.Tile("Wall", x, y);
         GameObject blue = Play.Spawn("BluePoog", 6, 3);
         Vector3 start = blue.transform.position;
         bool walked = false;
-        Until(() =>
+        Play.Until(() =>
         {
             Vector3 at = blue.transform.position - Play.ScreenCentre;
             Assert.True(at.x > 4.99f && at.x < 7.01f && at.y > 1.99f && at.y < 4.01f, "left the pen at " + at);
@@ -115,7 +93,7 @@ public class Enemies2Tests
         Assert.Same(blue.transform.parent, shot.parent);
         string facing = blue.GetComponent<Animator>().state.Replace("BlueWalk", "");
         Vector3 from = shot.position;
-        Host.Frames(10);
+        Play.Frames(10);
         Vector3 way = (shot.position - from).normalized;
         Assert.Equal(facing, way.x < -0.9f ? "Left" : way.x > 0.9f ? "Right" : way.y > 0.9f ? "Up" : "Down");
         Play.Clean();
@@ -126,25 +104,28 @@ public class Enemies2Tests
     {
         Play.Start(1, 3);
         Play.ClearTiles();
-        foreach (var (x, y) in new[] { (2, 0), (4, 0), (3, 1), (3, -1) }) Tile("Wall", x, y);
-        GameObject blue = Play.Spawn("BluePoog", 3, 0);
+        UI.FireMedal();
+        // Boxed in on the row below the player, where the player's fire (facing down) reaches.
+        foreach (var (x, y) in new[] { (2, -1), (4, -1), (3, 0), (3, -2) }) Play.Tile("Wall", x, y);
+        GameObject blue = Play.Spawn("BluePoog", 3, -1);
         Vector3 at = blue.transform.position;
-        Until(() => Object.FindObjectOfType<BluePoogProjectile>() != null, 130);
+        Play.Until(() => Object.FindObjectOfType<BluePoogProjectile>() != null, 130);
         Assert.Equal("BlueWalkLeft", blue.GetComponent<Animator>().state);
         Assert.Equal(at, blue.transform.position);
         GameObject shot = Object.FindObjectOfType<BluePoogProjectile>().gameObject;
         Assert.Equal(90f, shot.transform.eulerAngles.z, 3);
 
-        GameObject flame = Flame(shot.transform.position);
-        flame.transform.localScale = new Vector3(3, 3, 1);
-        Host.Frames(2);
-        Assert.True(shot != null);
-        flame.SetActive(false);
+        Play.Until(() => shot.transform.position.x < Play.ScreenCentre.x + 1, 120);
+        Play.Breathe(1f);
+        Assert.True(shot != null, "shot gone");
+        Assert.True(shot.transform.position.x < Play.ScreenCentre.x - 0.5f, "at " + (shot.transform.position - Play.ScreenCentre));
+
         UI.ShieldMedal();
-        Host.Frame();
-        flame.SetActive(true);
-        Host.Frames(2);
-        Assert.True(shot == null);
+        System.Func<BluePoogProjectile> next = () => Object.FindObjectsOfType<BluePoogProjectile>().FirstOrDefault(p => p.gameObject != shot);
+        Play.Until(() => next() != null && next().transform.position.x < Play.ScreenCentre.x + 1, 300);
+        GameObject blocked = next().gameObject;
+        Play.Breathe(0.5f);
+        Assert.True(blocked == null);
         Play.Clean();
     }
 
@@ -155,14 +136,14 @@ public class Enemies2Tests
         Play.ClearTiles();
         GameObject chilly = Play.Spawn("Chilly", 2, 0);
         float x = Play.Player.transform.position.x;
-        Host.Frames(20);
+        Play.Frames(20);
         Assert.Equal("ChillyGustLeft", chilly.GetComponent<Animator>().state);
         Assert.True(chilly.GetComponent<AudioSource>().isPlaying);
         Assert.True(Play.Player.transform.position.x < x - 0.5f);
-        Host.Frames(60);
+        Play.Frames(60);
         Assert.Equal("ChillyLookLeft", chilly.GetComponent<Animator>().state);
         float stopped = Play.Player.transform.position.x;
-        Host.Frames(10);
+        Play.Frames(10);
         Assert.Equal(stopped, Play.Player.transform.position.x);
         Play.Clean();
     }
@@ -172,15 +153,15 @@ public class Enemies2Tests
     {
         Play.Start(1, 3);
         Play.ClearTiles();
-        GameObject[] water = { Tile("Water", -4, -3), Tile("Water", 4, -3) };
+        GameObject[] water = { Play.Tile("Water", -4, -3), Play.Tile("Water", 4, -3) };
         GameObject finno = Play.Spawn("Finno", 0, 3);
         Host.Frame();
         Assert.Contains(water, w => (Vector2)w.transform.position == (Vector2)finno.transform.position);
         Assert.Equal("FinnoDive", finno.GetComponent<Animator>().state);
-        Host.Seconds(1.2f);
+        Play.Seconds(1.2f);
         Assert.Equal("FinnoSurface", finno.GetComponent<Animator>().state);
         Assert.Null(Object.FindObjectOfType<BluePoogProjectile>());
-        Host.Seconds(1.4f);
+        Play.Seconds(1.4f);
         Assert.Same(finno.transform.parent, Object.FindObjectOfType<BluePoogProjectile>().transform.parent);
         Play.Clean();
     }
@@ -196,13 +177,13 @@ public class Enemies2Tests
         var anim = fish.GetComponent<Animator>();
         Host.Frame();
         Assert.False(rend.enabled || box.enabled);
-        Until(() => rend.enabled, 200);
-        Until(() => box.enabled, 70);
+        Play.Until(() => rend.enabled, 200);
+        Play.Until(() => box.enabled, 70);
         Assert.Equal("GoldFiskSurface", anim.state);
-        Until(() => Object.FindObjectOfType<BluePoogProjectile>() != null, 100);
-        Until(() => !box.enabled, 100);
+        Play.Until(() => Object.FindObjectOfType<BluePoogProjectile>() != null, 100);
+        Play.Until(() => !box.enabled, 100);
         Assert.Equal("GoldFiskDive", anim.state);
-        Until(() => !rend.enabled, 70);
+        Play.Until(() => !rend.enabled, 70);
         Assert.Equal(at, fish.transform.position);
         Play.Clean();
     }
@@ -218,10 +199,10 @@ public class Enemies2Tests
         Assert.Equal("Wall", eyemott.tag);
         Assert.True(statue.activeSelf);
         Vector3 at = eyemott.transform.position;
-        Host.Seconds(1.4f);
+        Play.Seconds(1.4f);
         Assert.Equal("Enemy", eyemott.tag);
         Assert.False(statue.activeSelf);
-        Host.Seconds(1f);
+        Play.Seconds(1f);
         Assert.NotEqual(at, eyemott.transform.position);
         Play.Clean();
     }
@@ -233,7 +214,7 @@ public class Enemies2Tests
         Play.ClearTiles();
         GameObject eyemott = Play.Spawn("Eyemott", 1, 0);
         var behaviour = eyemott.GetComponent<EyemottBehavior>();
-        Until(() => behaviour.playerDetected, 100);
+        Play.Until(() => behaviour.playerDetected, 100);
         var field = typeof(EyemottBehavior).GetField("curDirection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         float[] front = { 90, 270, 180, 0 }; // the fireball angle that meets it when it walks Right, Left, Up, Down
         AudioSource shield = eyemott.transform.GetChild(1).GetComponent<AudioSource>();
@@ -244,7 +225,7 @@ public class Enemies2Tests
             Host.Frame();
             Assert.Equal(hit == 0, shield.isPlaying);
             Assert.Equal(hit < 2, eyemott.activeSelf);
-            Host.Frames(20);
+            Play.Frames(20);
         }
         Play.Clean();
     }
@@ -258,14 +239,14 @@ public class Enemies2Tests
         GameObject airmaster = Play.Spawn("Airmaster", 0, 0);
         Assert.Equal(4.5f, airmaster.transform.position.y - Play.ScreenCentre.y, 3);
         Host.Press(KeyCode.RightArrow);
-        Host.Frames(20);
+        Play.Frames(20);
         Host.Release(KeyCode.RightArrow);
         Vector3 still = Play.Player.transform.position;
         int health = UI.GetHealth();
-        Host.Seconds(4.9f);
+        Play.Seconds(4.9f);
         Assert.StartsWith("AirmasterWatch", airmaster.transform.GetChild(0).GetComponent<Animator>().state);
-        Until(() => Play.Player.IsCaptured(), 200);
-        Until(() => !Play.Player.IsCaptured(), 200);
+        Play.Until(() => Play.Player.IsCaptured(), 200);
+        Play.Until(() => !Play.Player.IsCaptured(), 200);
         Assert.NotEqual(still, entered);
         Assert.Equal(entered, Play.Player.transform.position);
         Assert.Equal(health - 1, UI.GetHealth());
@@ -282,13 +263,13 @@ public class Enemies2Tests
         Animator grimmick = grave.transform.GetChild(1).GetComponent<Animator>();
         Vector3 entered = Play.Player.transform.position;
         int health = UI.GetHealth();
-        Host.Tap(KeyCode.Z);
-        Until(() => Play.Player.IsInGrave(), 60);
-        Host.Seconds(2.1f);
+        Play.Tap(KeyCode.Z);
+        Play.Until(() => Play.Player.IsInGrave(), 60);
+        Play.Seconds(2.1f);
         Assert.Equal("GrimmickBiting", grimmick.state);
         Assert.Equal(entered, Play.Player.transform.position);
         Assert.False(Play.Player.IsInGrave());
-        Host.Seconds(1f);
+        Play.Seconds(1f);
         Assert.Equal("GrimmickWaking", grimmick.state);
         Assert.Equal(health - 1, UI.GetHealth());
         Play.Clean();

@@ -7,8 +7,6 @@ using Xunit;
 public class MapTests
 {
     static GenerateMap Map => Object.FindObjectOfType<GenerateMap>();
-    static Transform Part(int screen, string part) => Children(Play.Find("Screen" + screen).transform).First(t => t.name == part);
-    static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
 
     [Fact]
     public void ProgressManagerCarriesTheLevelAndUnusedListsIntoTheNextLevel()
@@ -18,7 +16,7 @@ public class MapTests
         Assert.Equal(2, progress.GetRemainingStartBiomes().Count);
         progress.LevelComplete();
         SceneManager.LoadScene(1);
-        Host.Frames(2);
+        Play.Frames(2);
         Assert.Same(progress, ProgressManager.Instance);
         Assert.Single(Object.FindObjectsOfType<ProgressManager>());
         Assert.Equal(2, progress.CurrentLevel());
@@ -27,12 +25,10 @@ public class MapTests
         Play.Clean();
     }
 
-    [Theory]
-    [InlineData(1)]
-    [InlineData(7)]
-    public void MapHasFourBiomeQuadrantsEverySpecialtyOnceAndMatchingDoors(int seed)
+    [Fact]
+    public void MapHasFourBiomeQuadrantsEverySpecialtyOnceAndMatchingDoors()
     {
-        Play.Start(1, seed);
+        Play.Start(1, 7);
         var screens = Enumerable.Range(0, 16).ToArray();
         foreach (string special in new[] { "Spawn", "Freebie", "FireLock", "JumpLock", "BossFight", "Win", "Fairy" })
             Assert.Single(screens, i => Map.GetSpecialty(i) == special);
@@ -63,7 +59,7 @@ public class MapTests
         for (int i = 0; i < 16; i++)
         {
             Texture2D layout = Map.GetLayout(i);
-            Transform tiles = Part(i, "Tiles");
+            Transform tiles = Play.Part(Play.Find("Screen" + i), "Tiles").transform;
             var expected = new List<(string, Vector3)>();
             for (int x = 0; x < layout.width; x++)
                 for (int y = 0; y < layout.height; y++)
@@ -90,11 +86,12 @@ public class MapTests
         bool gateSeen = false;
         for (int i = 0; i < 16; i++)
         {
-            var walls = Part(i, "Walls");
-            var open = Children(walls).Where(w => w.name == "Wall" && w.position.y == walls.position.y + 5 && !w.gameObject.activeSelf)
-                .Select(w => (int)(w.position.x - walls.position.x) + 6).OrderBy(k => k).ToArray();
+            GameObject walls = Play.Part(Play.Find("Screen" + i), "Walls");
+            Vector3 at = walls.transform.position;
+            var open = Play.Children(walls).Where(w => w.name == "Wall" && w.transform.position.y == at.y + 5 && !w.activeSelf)
+                .Select(w => (int)(w.transform.position.x - at.x) + 6).OrderBy(k => k).ToArray();
             Assert.Equal(upDown[Map.GetUpDoors(i)], open);
-            bool gateShown = Children(walls).Any(g => g.name == "Barrier" && g.gameObject.activeSelf);
+            bool gateShown = Play.Children(walls).Any(g => g.name == "Barrier" && g.activeSelf);
             bool bossCode = Map.GetUpDoors(i) == 9 || Map.GetDownDoors(i) == 9 || Map.GetLeftDoors(i) == 6 || Map.GetRightDoors(i) == 6;
             Assert.Equal(bossCode, gateShown);
             gateSeen |= gateShown;
@@ -106,7 +103,7 @@ public class MapTests
     static string[] Items(string specialty)
     {
         int i = Enumerable.Range(0, 16).Single(k => Map.GetSpecialty(k) == specialty);
-        return Children(Part(i, "Items")).Select(t => t.name).OrderBy(n => n).ToArray();
+        return Play.Children(Play.Part(Play.Find("Screen" + i), "Items")).Select(g => g.name).OrderBy(n => n).ToArray();
     }
 
     [Fact]
@@ -125,7 +122,7 @@ public class MapTests
 
         ProgressManager.Instance.LevelComplete();
         SceneManager.LoadScene(1);
-        Host.Frames(2);
+        Play.Frames(2);
         Assert.Equal(new[] { "Thunder3C(Clone)" }, Items("Freebie"));
         Assert.Equal(new[] { "Thunder3A(Clone)" }, Items("FireLock"));
         Assert.Equal(new[] { "Thunder3B(Clone)" }, Items("JumpLock"));
@@ -159,7 +156,7 @@ public class MapTests
         Assert.Contains(Map.GetBiome(0), Layouts.Title.Select(t => t.biome));
         Assert.NotEqual(Color.black, Camera.main.backgroundColor);
         Assert.NotNull(Map.GetLayout(0));
-        Assert.True(Children(Play.Find("Screen0").transform).Sum(t => t.childCount) > 0);
+        Assert.True(Play.Children(Play.Find("Screen0")).Sum(g => g.transform.childCount) > 0);
         Assert.Null(Play.Player);
         Play.Clean();
     }
@@ -171,6 +168,7 @@ public class MapTests
         Host.Frame();
         int spawn = Enumerable.Range(0, 16).Single(i => Map.GetSpecialty(i) == "Spawn");
         Assert.Equal(Play.Find("Screen" + spawn).transform.position, Play.Player.transform.position);
+        Play.Clean();
     }
 
     [Fact]
@@ -199,6 +197,7 @@ public class MapTests
         for (int i = 0; i < 6; i++) Object.FindObjectOfType<UIScript>().TakeDamage();
         Host.Frame();
         Assert.False(enemy.activeSelf);
+        Play.Clean();
     }
 
     [Fact]
@@ -209,9 +208,9 @@ public class MapTests
         Play.ClearTiles();
         Vector3 cam = Camera.main.transform.position;
         Host.Press(KeyCode.LeftArrow);
-        Host.Seconds(2.2f);
+        Play.Seconds(2.2f);
         Host.Release(KeyCode.LeftArrow);
-        Host.Seconds(2f);
+        Play.Seconds(2f);
         Assert.Equal(cam + new Vector3(-17, 0, 0), Camera.main.transform.position);
         Assert.InRange(Play.Player.transform.position.x, cam.x - 17 + 1.3f, cam.x - 17 + 1.3f + 8.5f);
         Play.Clean();

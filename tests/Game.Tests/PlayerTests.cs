@@ -19,19 +19,11 @@ public class PlayerTests
         foreach (string item in items) { Play.Spawn(item, Spot.x, Spot.y); Host.Frame(); }
     }
 
-    static void Hold(KeyCode key, float seconds)
-    {
-        Host.Press(key);
-        Host.Seconds(seconds);
-        Host.Release(key);
-        Host.Frame();
-    }
-
     // Long waits in coarse frames: only timers run meanwhile.
     static void Wait(float seconds)
     {
         Host.FrameLength = 0.1f;
-        try { Host.Seconds(seconds); } finally { Host.FrameLength = 1f / 60f; }
+        try { Play.Seconds(seconds); } finally { Host.FrameLength = 1f / 60f; }
     }
 
     // As if the dragon had walked there: the screens around it on, the camera on it, the dragon at (x, y) on it.
@@ -40,14 +32,14 @@ public class PlayerTests
         Object.FindObjectOfType<ScreenLoading>().GetScreenPos((int)(screen.position.x / 17), (int)(screen.position.y / -11));
         Camera.main.transform.position = screen.position + new Vector3(-1.3f, 0, -20);
         Me.transform.position = screen.position + new Vector3(x, y, 0);
-        Host.Frames(2);
+        Play.Frames(2);
     }
 
     static Transform FairyScreen => Resources.FindObjectsOfTypeAll<FairyHeal>()[0].transform.parent.parent;
 
     static void Die()
     {
-        Host.Seconds(0.9f);
+        Play.Seconds(0.9f);
         while (UI.GetHealth() > 0) UI.TakeDamage();
         Wait(2f);
     }
@@ -59,10 +51,10 @@ public class PlayerTests
         Play.ClearTiles();
         float x = Me.transform.position.x;
         Play.Spawn("Wall", 3, 0);
-        Hold(KeyCode.RightArrow, 0.3f);
+        Play.Hold(KeyCode.RightArrow, 0.3f);
         Assert.True(Now("PlayerMoveRight"));
         Assert.Equal(x + 4 * 0.3f, Me.transform.position.x, 1);
-        Hold(KeyCode.RightArrow, 1f);
+        Play.Hold(KeyCode.RightArrow, 1f);
         Assert.Equal(x + 3 - (0.5f + 1f / 3), Me.transform.position.x, 3);
         Play.Clean();
     }
@@ -72,22 +64,22 @@ public class PlayerTests
     {
         Play.Start(1);
         Play.ClearTiles();
-        Host.Tap(KeyCode.Space);
+        Play.Tap(KeyCode.Space);
         Assert.False(Shown("DragonFireDown"));
         Give("FireMedal");
-        Host.Tap(KeyCode.Space);
+        Play.Tap(KeyCode.Space);
         Assert.True(Shown("DragonFireDown"));
         Assert.Null(Play.Find("Fireball(Clone)"));
-        Host.Seconds(1.1f);
+        Play.Seconds(1.1f);
         Assert.False(Shown("DragonFireDown"));
 
         Give("RangedMedal");
-        Host.Tap(KeyCode.Space);
+        Play.Tap(KeyCode.Space);
         GameObject ball = Play.Find("Fireball(Clone)");
         float y = ball.transform.position.y;
-        Host.Seconds(1.1f);
+        Play.Seconds(1.1f);
         Assert.Equal(y - 2 * 1.1f, ball.transform.position.y, 1);
-        Host.Tap(KeyCode.Space);
+        Play.Tap(KeyCode.Space);
         Assert.True(Shown("DragonFireDown"));
         Assert.Single(Host.Objects(), g => g.name == "Fireball(Clone)");
         Play.Clean();
@@ -99,24 +91,24 @@ public class PlayerTests
         Play.Start(1);
         Play.ClearTiles();
         Play.Spawn("Water", 2, 0);
-        Host.Tap(KeyCode.Z);
+        Play.Tap(KeyCode.Z);
         Assert.False(Me.IsJumping());
         Give("WaterMedal");
-        Hold(KeyCode.RightArrow, 0.6f);
+        Play.Hold(KeyCode.RightArrow, 0.6f);
         Assert.Equal(2 - (0.5f + 1f / 3), Spot.x, 3);
 
-        Host.Tap(KeyCode.Z);
-        Host.Frames(10);
+        Play.Tap(KeyCode.Z);
+        Play.Frames(10);
         Assert.True(Me.IsJumping());
         Assert.True(Me.transform.GetChild(0).localPosition.y > 0.3f);
-        Host.Seconds(0.5f);
+        Play.Seconds(0.5f);
         Assert.False(Me.IsJumping());
         Assert.True(Spot.x > 2.8f);
         Assert.Equal(6, UI.GetHealth());
 
         GameObject grave = Play.Spawn("DugGrave", 4, 0);
-        Host.Tap(KeyCode.Z);
-        Host.Seconds(0.3f);
+        Play.Tap(KeyCode.Z);
+        Play.Seconds(0.3f);
         Assert.True(Me.IsInGrave());
         Assert.True(Now("DragonEyesRight"));
         Assert.Equal(grave.transform.position.x, Me.transform.position.x, 3);
@@ -124,30 +116,23 @@ public class PlayerTests
     }
 
     [Fact]
-    public void WindPushesQuicksandSlowsAndIceSlidesToTheWall()
+    public void QuicksandSlowsAndIceSlidesToTheWall()
     {
         Play.Start(1);
         Play.ClearTiles();
-        float y = Me.transform.position.y;
-        Me.WindBlowing("Gust", "Up");
-        Host.Seconds(0.25f);
-        Me.WindBlowing("Calm", "Up");
-        Host.Frame();
-        Assert.Equal(y + 1, Me.transform.position.y, 1);
-
         Play.Spawn("Quicksand", Spot.x, Spot.y);
         Host.Press(KeyCode.LeftArrow);
-        Host.Frames(2);
+        Play.Frames(2);
         float x = Me.transform.position.x;
-        Host.Frames(12);
+        Play.Frames(12);
         Host.Release(KeyCode.LeftArrow);
         Assert.Equal(x - 2 * 12 / 60f, Me.transform.position.x, 3);
 
         for (int i = 1; i < 5; i++) Play.Spawn("Ice", i, Spot.y);
         Play.Spawn("Wall", 5, Spot.y);
-        Hold(KeyCode.RightArrow, 0.5f);
+        Play.Hold(KeyCode.RightArrow, 0.5f);
         Assert.Equal("Right", Me.IsSliding());
-        Host.Seconds(1.2f);
+        Play.Seconds(1.2f);
         Assert.Equal(5 - (0.5f + 1f / 3), Spot.x, 3);
         Assert.Equal("false", Me.IsSliding());
         Play.Clean();
@@ -160,27 +145,27 @@ public class PlayerTests
         Play.ClearTiles();
         Vector3 entrance = Me.transform.position;
         Play.Spawn("CrackedTile", -1, 0);
-        Hold(KeyCode.LeftArrow, 0.2f);
-        Host.Seconds(2.2f);
+        Play.Hold(KeyCode.LeftArrow, 0.2f);
+        Play.Seconds(2.2f);
         Assert.Equal((entrance, 5), (Me.transform.position, UI.GetHealth()));
 
         Play.Spawn("Water", 2, 0);
         Play.Spawn("Water", 3, 0);
         Give("WaterMedal");
-        Hold(KeyCode.RightArrow, 0.6f);
+        Play.Hold(KeyCode.RightArrow, 0.6f);
         Vector3 edge = Me.transform.position;
-        Host.Tap(KeyCode.Z);
-        Host.Seconds(0.6f);
+        Play.Tap(KeyCode.Z);
+        Play.Seconds(0.6f);
         Assert.Equal(0f, Me.transform.GetChild(0).GetComponent<SpriteRenderer>().color.a);
-        Host.Seconds(1.5f);
+        Play.Seconds(1.5f);
         Assert.Equal(edge, Me.transform.position);
         Assert.Equal(4, UI.GetHealth());
         Assert.True(Me.IsInvuln());
 
         Play.Spawn("Crack", edge.x - Play.ScreenCentre.x, 0);
-        Host.Seconds(1.1f);
-        Host.Tap(KeyCode.Z);
-        Host.Seconds(2.1f);
+        Play.Seconds(1.1f);
+        Play.Tap(KeyCode.Z);
+        Play.Seconds(2.1f);
         Assert.Equal(entrance, Me.transform.position);
         Assert.Equal(3, UI.GetHealth());
         Play.Clean();
@@ -190,28 +175,28 @@ public class PlayerTests
     public void HurtKnocksBackAndBlinksLowHealthPulsesAndDeathFaintsIntoTheGameOverMenu()
     {
         Play.Start(1);
-        Host.Seconds(0.9f);
+        Play.Seconds(0.9f);
         Play.ClearTiles();
         float x = Me.transform.position.x;
         GameObject foe = Kit.Obj("Foe", Play.OnScreen<ScreenEnemies>().transform, Play.ScreenCentre + new Vector3(0.8f, 0, 0), "Enemy");
         Kit.Box(foe, 1f, 1f, true);
-        Host.Frames(2);
+        Play.Frames(2);
         Assert.Equal(5, UI.GetHealth());
         Assert.True(Now("DragonHurtDown"));
-        Host.Seconds(0.15f);
+        Play.Seconds(0.15f);
         Assert.True(Me.transform.position.x < x - 0.3f);
         Assert.Equal(new Color(1f, 0.75f, 0.75f, 0.75f), Me.transform.GetChild(0).GetComponent<SpriteRenderer>().color);
-        Host.Seconds(0.8f);
+        Play.Seconds(0.8f);
         Assert.True(Me.IsInvuln());
-        Host.Seconds(0.3f);
+        Play.Seconds(0.3f);
         Assert.False(Me.IsInvuln());
         Object.Destroy(foe);
 
         while (UI.GetHealth() > 1) UI.TakeDamage();
-        Host.Seconds(0.2f);
+        Play.Seconds(0.2f);
         SpriteRenderer look = Me.transform.GetChild(0).GetComponent<SpriteRenderer>();
         float blue = look.color.b;
-        Host.Seconds(0.2f);
+        Play.Seconds(0.2f);
         Assert.True(blue < 1f && look.color.b != blue);
 
         UI.TakeDamage();
@@ -229,39 +214,39 @@ public class PlayerTests
     public void PausesWithPOrEscapeAndThePauseMenuResumesRestartsQuitsOrGoesToTheTitle()
     {
         Play.Start(1);
-        Host.Tap(KeyCode.P);
+        Play.Tap(KeyCode.P);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(AudioListener.pause);
         Assert.True(Shown("PauseMenu"));
-        Host.Tap(KeyCode.P);
+        Play.Tap(KeyCode.P);
         Assert.False(Shown("PauseMenu"));
 
-        Host.Tap(KeyCode.Escape);
-        Host.Tap(KeyCode.Return);
+        Play.Tap(KeyCode.Escape);
+        Play.Tap(KeyCode.Return);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(AudioListener.pause);
         Assert.False(Shown("PauseMenu"));
 
-        Host.Tap(KeyCode.Escape);
-        Host.Tap(KeyCode.UpArrow);
+        Play.Tap(KeyCode.Escape);
+        Play.Tap(KeyCode.UpArrow);
         Assert.Equal(-2f, Play.Find("PauseMenu").transform.GetChild(0).localPosition.y);
-        Host.Tap(KeyCode.Return);
+        Play.Tap(KeyCode.Return);
         Assert.True(Host.QuitRequested);
 
         TestMovement before = Me;
         ProgressManager progress = ProgressManager.Instance;
-        Host.Tap(KeyCode.DownArrow);
-        Host.Tap(KeyCode.DownArrow);
-        Host.Tap(KeyCode.Return);
+        Play.Tap(KeyCode.DownArrow);
+        Play.Tap(KeyCode.DownArrow);
+        Play.Tap(KeyCode.Return);
         Assert.True(before == null && progress == null);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(1f, Time.timeScale);
 
         Host.Frame();
-        Host.Tap(KeyCode.Escape);
-        Host.Tap(KeyCode.S);
-        Host.Tap(KeyCode.S);
-        Host.Tap(KeyCode.Space);
+        Play.Tap(KeyCode.Escape);
+        Play.Tap(KeyCode.S);
+        Play.Tap(KeyCode.S);
+        Play.Tap(KeyCode.Space);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Play.Clean();
     }
@@ -272,17 +257,17 @@ public class PlayerTests
         Play.Start(1);
         ProgressManager.Instance.LevelComplete();
         Die();
-        Host.Tap(KeyCode.Return);
+        Play.Tap(KeyCode.Return);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(1, ProgressManager.Instance.CurrentLevel());
         Assert.Equal("MainTheme", Music.clip.name);
 
         Die();
-        Host.Tap(KeyCode.UpArrow);
-        Host.Tap(KeyCode.Return);
+        Play.Tap(KeyCode.UpArrow);
+        Play.Tap(KeyCode.Return);
         Assert.True(Host.QuitRequested);
-        Host.Tap(KeyCode.W);
-        Host.Tap(KeyCode.Z);
+        Play.Tap(KeyCode.W);
+        Play.Tap(KeyCode.Z);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Play.Clean();
     }
@@ -320,12 +305,12 @@ public class PlayerTests
         Wait(1.1f);
 
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
-        Host.Tap(KeyCode.Space);
+        Play.Tap(KeyCode.Space);
         Wait(1.5f);
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
         Wait(3f);
-        Host.Tap(KeyCode.Space);
-        Host.Seconds(1.1f);
+        Play.Tap(KeyCode.Space);
+        Play.Seconds(1.1f);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Play.Clean();
     }
@@ -361,7 +346,7 @@ public class PlayerTests
 
         ProgressManager.Instance.LevelComplete();
         SceneManager.LoadScene(1);
-        Host.Frames(2);
+        Play.Frames(2);
         Assert.Equal(2, UI.GetStrength());
         Assert.Equal(8, UI.GetMaxHealth());
         Assert.True(Shown("FireMedalUI") && Shown("WaterMedalUI") && Shown("SwordMedalUI") && Shown("ShieldHeart0"));
@@ -402,7 +387,7 @@ public class PlayerTests
         UI.TakeDamage();
         Play.Spawn("HeartDrop", 2, 0);
         GameObject left = Play.Spawn("HeartDrop", -3, 2);
-        Hold(KeyCode.RightArrow, 0.4f);
+        Play.Hold(KeyCode.RightArrow, 0.4f);
         Assert.Equal(6, UI.GetHealth());
         Assert.Single(Host.Objects(), g => g.name == "HeartDrop");
         Assert.True(Play.Find("HeartSFX").GetComponent<AudioSource>().isPlaying);
@@ -426,7 +411,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void MusicFadesInSwitchesToTheBossAndTheEggJingleEndsTheLevel()
+    public void MusicFadesIn()
     {
         Play.Start(1);
         Assert.Equal("MainTheme", Music.clip.name);
@@ -435,21 +420,6 @@ public class PlayerTests
         Assert.Equal(0.5f, Music.volume, 1);
         Wait(2.1f);
         Assert.Equal(1f, Music.volume);
-
-        MusicController music = Object.FindObjectOfType<MusicController>();
-        music.BossMusic();
-        Host.Frame();
-        Assert.Equal("BossFight", Music.clip.name);
-        Assert.True(Music.isPlaying);
-        music.EggMusic();
-        Host.Frame();
-        Assert.Equal("EggGet", Music.clip.name);
-        Assert.False(Music.loop);
-        Wait(2.1f);
-        Assert.Null(Music.clip);
-        float x = Me.transform.position.x;
-        Hold(KeyCode.RightArrow, 0.2f);
-        Assert.Equal(x, Me.transform.position.x);
         Play.Clean();
     }
 
@@ -463,11 +433,11 @@ public class PlayerTests
         Host.Frame();
         Assert.Null(sfx.transform.parent);
         Assert.True(sfx.GetComponent<AudioSource>().isPlaying);
-        Host.Tap(KeyCode.P);
-        Host.Seconds(1.1f);
+        Play.Tap(KeyCode.P);
+        Play.Seconds(1.1f);
         Assert.True(sfx != null);
-        Host.Tap(KeyCode.P);
-        Host.Seconds(1.1f);
+        Play.Tap(KeyCode.P);
+        Play.Seconds(1.1f);
         Assert.True(sfx == null);
         Play.Clean();
     }

@@ -6,12 +6,6 @@ using Xunit;
 
 public class PrototypeTests
 {
-    static GameObject[] Children(string parent)
-    {
-        Transform t = Play.Find(parent).transform;
-        return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).ToArray();
-    }
-
     [Fact]
     public void RoomGridMatchesDoorsMarksTheStartGreenSpreadsYellowAndReloadsOnR()
     {
@@ -19,7 +13,7 @@ public class PrototypeTests
         var rooms = UnityEngine.Object.FindObjectsOfType<RoomManager>();
         Assert.Equal(128, rooms.Length);
         var at = rooms.ToDictionary(r => ((int)r.transform.position.x, (int)r.transform.position.y));
-        Host.Frames(10);
+        Play.Frames(10);
         Vector3 start = Play.Find("RG StartLocation(Clone)").transform.position;
         foreach (var ((x, y), r) in at)
         {
@@ -32,7 +26,7 @@ public class PrototypeTests
             Assert.Equal(r.transform.position == start ? Color.green : Color.yellow, r.GetComponent<Renderer>().material.color);
         }
 
-        Host.Tap(KeyCode.R);
+        Play.Tap(KeyCode.R);
         Assert.All(rooms, r => Assert.True(r == null));
         Assert.Equal("RG V0.1", SceneManager.GetActiveScene().name);
         Assert.Equal(128, UnityEngine.Object.FindObjectsOfType<RoomManager>().Length);
@@ -43,7 +37,7 @@ public class PrototypeTests
     {
         OverworldBuilder o = OverworldBuilder.overworldCreator;
         return $"{o.GetOceanPlacement()} {o.GetForestZone()} {o.GetDesertZone()} "
-            + string.Join(" ", Children("StructuresParent").Concat(Children("RiverParent")).Select(Prototypes.Cell));
+            + string.Join(" ", Play.Children(Play.Find("StructuresParent")).Concat(Play.Children(Play.Find("RiverParent"))).Select(Prototypes.Cell));
     }
 
     [Fact]
@@ -52,12 +46,12 @@ public class PrototypeTests
         Play.Start("RG V0.2", 5);
         string world = World();
         OverworldBuilder o = OverworldBuilder.overworldCreator;
-        var structures = Children("StructuresParent").Select(g => ((g.transform.position.x - 8) / 17 + 1, (g.transform.position.y - 5) / 11 + 1)).ToArray();
+        var structures = Play.Children(Play.Find("StructuresParent")).Select(g => ((g.transform.position.x - 8) / 17 + 1, (g.transform.position.y - 5) / 11 + 1)).ToArray();
         Assert.Equal(5, structures.Length);
         Assert.InRange(structures[0].Item1, 9, 12);
         Assert.InRange(structures[0].Item2, 11, 14);
         Assert.Equal(4, structures.Skip(1).Select(c => (c.Item1 > 10, c.Item2 > 8)).Distinct().Count());
-        var river = Children("RiverParent");
+        var river = Play.Children(Play.Find("RiverParent"));
         Assert.True(river.Length > 1);
         Assert.Equal(5 + 19 * 11, river[0].transform.position.y);
         Assert.All(river, g => Assert.Equal(-1f, g.transform.position.z));
@@ -76,13 +70,13 @@ public class PrototypeTests
                 if (swapped && z == o.GetForestZone()) forest++;
                 if (swapped && z == o.GetDesertZone()) desert++;
             }
-        var zones = Children("Zones");
+        var zones = Play.Children(Play.Find("Zones"));
         Assert.Equal(forest, zones.Count(g => g.name == "RG Forest(Clone)"));
         Assert.Equal(desert, zones.Count(g => g.name == "RG Desert(Clone)"));
         Assert.DoesNotContain(zones, g => g.name.StartsWith("Mountain "));
         Assert.All(zones.Where(g => g.name == "RG Mountain(Clone)"), g => Assert.Equal(5 + 19 * 11, g.transform.position.y));
 
-        Host.Tap(KeyCode.R);
+        Play.Tap(KeyCode.R);
         Assert.NotEqual(world, World());
         Play.Clean();
         Play.Start("RG V0.2", 5);
@@ -93,7 +87,7 @@ public class PrototypeTests
     public void SeedTestLogsTheSameThreeNumbersAfterEachReseed()
     {
         Play.Start("RG V0.2");
-        Host.Tap(KeyCode.S);
+        Play.Tap(KeyCode.S);
         Assert.Equal(7, Host.Logs.Count);
         Assert.Equal(Host.Logs.Skip(1).Take(3), Host.Logs.Skip(4));
         Play.Clean();
