@@ -16,9 +16,7 @@ namespace UnityEngine
         internal static readonly HashSet<Object> pendingDestroy = new HashSet<Object>();
         internal static bool building;
         internal static List<Component> builtComponents = new List<Component>();
-        internal static int structureVersion;
         internal static object pendingScene;
-        internal static float unscaledTime;
         internal static int frameCount;
 
         internal static void Register(Component c)
@@ -27,7 +25,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb) behaviours.Add(mb);
             if (c is Animator || c is AudioSource || c is Collider2D) ticking.Add(c);
             if (c is Collider col) colliders.Add(col);
-            structureVersion++;
         }
 
         // Live scene objects of a type (subclasses match), in creation order.
@@ -71,12 +68,10 @@ namespace UnityEngine
         internal static void Activate(GameObject go)
         {
             foreach (Component c in Hierarchy(go).SelectMany(g => g.components.ToArray()).ToArray()) Wake(c);
-            structureVersion++;
         }
         internal static void Deactivate(GameObject go)
         {
             foreach (Component c in Hierarchy(go).SelectMany(g => g.components).ToArray()) c.EngineDisable();
-            structureVersion++;
         }
         internal static IEnumerable<GameObject> Hierarchy(GameObject go)
         {
@@ -93,7 +88,7 @@ namespace UnityEngine
             foreach (Component c in list) Wake(c);
         }
 
-        static void Each(string message, Func<MonoBehaviour, bool> when = null)
+        static void Each(string message)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
@@ -108,7 +103,6 @@ namespace UnityEngine
             frameCount++;
             Time.deltaTime = Host.FrameLength * Time.timeScale;
             Time.time += Time.deltaTime;
-            unscaledTime += Host.FrameLength;
             Each(null);
             if (Time.timeScale > 0)
             {
@@ -165,14 +159,12 @@ namespace UnityEngine
                     g.destroyed = true;
                 }
                 go.transform.Detach();
-                structureVersion++;
             }
             else if (o is Component c && !(c is Transform))
             {
                 c.EngineDisable();
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
-                structureVersion++;
             }
             else o.destroyed = true;
         }

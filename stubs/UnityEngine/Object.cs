@@ -68,7 +68,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -78,15 +77,6 @@ namespace UnityEngine
         }
 
         public bool activeSelf => active;
-        public bool activeInHierarchy
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                    if (!t.gameObject.active) return false;
-                return true;
-            }
-        }
         internal bool InScene
         {
             get
@@ -126,7 +116,6 @@ namespace UnityEngine
                 active = false;
                 if (wasLive) Engine.Deactivate(this);
             }
-            Engine.structureVersion++;
         }
 
         public bool CompareTag(string t) { return tag == t; }
@@ -220,7 +209,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int i) { return children[i]; }
@@ -259,7 +247,7 @@ namespace UnityEngine
             get => parentT == null ? localRot : parentT.rotation * localRot;
             set => localRot = parentT == null ? value : Inverse(parentT.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value.x, value.y, value.z); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 up => rotation * new Vector3(0, 1, 0);
         public Vector3 right => rotation * new Vector3(1, 0, 0);
         public Vector3 forward => rotation * new Vector3(0, 0, 1);
@@ -281,7 +269,6 @@ namespace UnityEngine
             bool live = gameObject.Live;
             if (!wasLive && live && !Engine.building) Engine.Activate(gameObject);
             else if (wasLive && !live) Engine.Deactivate(gameObject);
-            Engine.structureVersion++;
         }
         internal void Detach() { parentT?.children.Remove(this); parentT = null; }
         internal void CopyFrom(Transform src) { localPos = src.localPos; localRot = src.localRot; localScale = src.localScale; }

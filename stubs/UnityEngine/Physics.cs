@@ -42,8 +42,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform => collider?.transform;
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class LayerMask
@@ -100,7 +98,7 @@ namespace UnityEngine
                 float t = Enter(origin, direction, lo, hi);
                 if (t < 0 || t > maxDistance + 1e-5f || t >= best) continue;
                 best = t;
-                hit = new RaycastHit { collider = b.c, point = origin + direction * t, distance = t };
+                hit = new RaycastHit { collider = b.c };
             }
             return hit.collider != null;
         }
@@ -123,7 +121,7 @@ namespace UnityEngine
             foreach (Box b in Boxes(Unmasked))
             {
                 float t = Enter(origin, direction, b.min, b.max);
-                if (t >= 0 && t <= maxDistance + 1e-5f) hits.Add(new RaycastHit { collider = b.c, point = origin + direction * t, distance = t });
+                if (t >= 0 && t <= maxDistance + 1e-5f) hits.Add(new RaycastHit { collider = b.c });
             }
             return hits.ToArray();
         }
