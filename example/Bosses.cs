@@ -283,7 +283,7 @@ public static class Bosses
         return Children(parent).Sum(c => (c.name.Length == prefix.Length + 1 && c.name.StartsWith(prefix) && c.gameObject.activeSelf ? 1 : 0) + Active(c, prefix));
     }
 
-    static System.Collections.Generic.IEnumerable<Transform> Children(Transform t)
+    internal static System.Collections.Generic.IEnumerable<Transform> Children(Transform t)
     {
         return Enumerable.Range(0, t.childCount).Select(t.GetChild);
     }

@@ -75,7 +75,7 @@ public static class Dungeon
         Edge(cam, "left", new Vector3(-8.475f, 0, 0), 0.05f, 11f);
         Edge(cam, "right", new Vector3(8.475f, 0, 0), 0.05f, 11f);
         var screens = new ScreenPositions[16];
-        for (int i = 0; i < 16; i++) screens[i] = Screen(i, cam);
+        for (int i = 0; i < 16; i++) screens[i] = Screen(i);
         Kit.Add<ScreenLoading>(Kit.Obj("ScreenLoader"), "Screens", screens);
         TestMovement player = Object.FindObjectOfType<TestMovement>();
         player.gameObject.AddComponent<ScreenDetection>();
@@ -121,7 +121,7 @@ public static class Dungeon
     }
 
     // Screen i (GenerateMap's quadrant index) at its column and row.
-    static ScreenPositions Screen(int i, GameObject cam)
+    static ScreenPositions Screen(int i)
     {
         int rowMajor = Convert(i), col = rowMajor % 4, row = rowMajor / 4;
         GameObject screen = Kit.Obj("Screen" + i, null, new Vector3(17 * col, -11 * row, 0));

@@ -9,7 +9,7 @@ public static class Enemies1
     [Prefab("Bandit")]
     static GameObject Bandit()
     {
-        GameObject b = Enemy("Bandit", "Enemy", 0.8f);
+        GameObject b = Enemies2.Enemy("Bandit", null, 0.8f);
         GameObject sprite = Kit.Obj("BanditSprite", b.transform);
         Kit.Sprite(sprite);
         Kit.Anim(sprite, "BanditDownRightStand");
@@ -22,10 +22,10 @@ public static class Enemies1
     [Prefab("Goop")]
     static GameObject Goop()
     {
-        GameObject small = Enemy("smallGoop", "Enemy", 0.5f);
+        GameObject small = Enemies2.Enemy("smallGoop", null, 0.5f);
         small.transform.localScale = new Vector3(0.6f, 0.6f, 1);
         Kit.Add<GoopBehavior>(small, "isSmall", true, "DeathFX", Prefabs.Get("ExplosionSFX"));
-        GameObject g = Enemy("Goop", "Enemy", 0.8f);
+        GameObject g = Enemies2.Enemy("Goop", null, 0.8f);
         Kit.Add<GoopBehavior>(g, "smallGoop", small, "DeathFX", Prefabs.Get("ExplosionSFX"));
         return g;
     }
@@ -34,13 +34,13 @@ public static class Enemies1
     [Prefab("Lanternal")]
     static GameObject Lanternal()
     {
-        GameObject l = Enemy("Lanternal", "Untagged", 0.8f);
+        GameObject l = Enemies2.Enemy("Lanternal", null, 0.8f, "Untagged");
         GameObject sprite = Kit.Obj("LanternalSprite", l.transform);
         Kit.Sprite(sprite);
         Kit.Anim(sprite, "HoodedRight");
         Kit.Box(sprite, 0.8f, 0.8f, true);
         Kit.Add<LanternalBehavior>(l, "LanternalSprite", sprite,
-            "teleParticleA", Particle("TeleportParticleA", 0.5f), "teleParticleB", Particle("TeleportParticleB", 1f));
+            "teleParticleA", Enemies2.Effect("TeleportParticleA", 0.5f, true), "teleParticleB", Enemies2.Effect("TeleportParticleB", 1f, true));
         return l;
     }
 
@@ -70,8 +70,7 @@ public static class Enemies1
     [Prefab("Lefty")]
     static GameObject Lefty()
     {
-        GameObject l = Enemy("Lefty", "Enemy", 0.8f);
-        Kit.Anim(l, "LeftyLeft");
+        GameObject l = Enemies2.Enemy("Lefty", "LeftyLeft", 0.8f);
         GameObject shell = Kit.Obj("ShellAudioPlayer", l.transform);
         Kit.Sound(shell, "ShellBlock", 0.3f);
         Kit.Add<LeftyBehavior>(l, "ShellAudioPlayer", shell, "DeathFX", Prefabs.Get("ExplosionSFX"));
@@ -82,9 +81,8 @@ public static class Enemies1
     [Prefab("Locke")]
     static GameObject Locke()
     {
-        GameObject l = Enemy("Locke", "Untagged", 0.8f);
+        GameObject l = Enemies2.Enemy("Locke", "LockeFly", 0.8f, "Untagged");
         l.GetComponent<BoxCollider>().center = new Vector3(0, -0.0625f, 0);
-        Kit.Anim(l, "LockeFly");
         GameObject shadow = Kit.Obj("LockeShadow", l.transform, new Vector3(0, 0, 0.05f));
         Kit.Sprite(shadow);
         Kit.Add<LockeBehavior>(l, "LockeShadow", shadow, "DeathFX", Prefabs.Get("ExplosionSFX"));
@@ -94,8 +92,7 @@ public static class Enemies1
     [Prefab("Magnal")]
     static GameObject Magnal()
     {
-        GameObject m = Enemy("Magnal", "Enemy", 0.8f);
-        Kit.Anim(m, "MagnalIdle");
+        GameObject m = Enemies2.Enemy("Magnal", "MagnalIdle", 0.8f);
         Kit.Add<MagnalBehavior>(m, "Projectile", Prefabs.Get("Meteor"));
         return m;
     }
@@ -119,8 +116,7 @@ public static class Enemies1
     [Prefab("Neez")]
     static GameObject Neez()
     {
-        GameObject n = Enemy("Neez", "Enemy", 0.6f);
-        Kit.Anim(n, "FlyRight");
+        GameObject n = Enemies2.Enemy("Neez", "FlyRight", 0.6f);
         Kit.Add<NeezBehavior>(n, "speed", 1.5f, "DeathFX", Prefabs.Get("ExplosionSFX"));
         return n;
     }
@@ -129,8 +125,7 @@ public static class Enemies1
     [Prefab("Rot")]
     static GameObject Rot()
     {
-        GameObject r = Enemy("Rot", "Enemy", 0.8f);
-        Kit.Anim(r, "RotSpin");
+        GameObject r = Enemies2.Enemy("Rot", "RotSpin", 0.8f);
         GameObject bounce = Kit.Obj("BounceObj", r.transform);
         Kit.Sound(bounce, "RotBounce", 0.3f);
         GameObject splash = Kit.Obj("WaterSplash", r.transform);
@@ -147,8 +142,7 @@ public static class Enemies1
     [Prefab("Snooz")]
     static GameObject Snooz()
     {
-        GameObject s = Enemy("Snooz", "Enemy", 0.8f);
-        Kit.Anim(s, "SnoozWalkDown");
+        GameObject s = Enemies2.Enemy("Snooz", "SnoozWalkDown", 0.8f);
         Kit.Add<SnoozBehavior>(s, "respawnPoints", new[] { new Vector2(-5, 3), new Vector2(5, 3) }, "DeathFX", Prefabs.Get("ExplosionSFX"));
         return s;
     }
@@ -157,8 +151,7 @@ public static class Enemies1
     [Prefab("Zeez")]
     static GameObject Zeez()
     {
-        GameObject z = Enemy("Zeez", "Enemy", 0.8f);
-        Kit.Anim(z, "ZeezWalkDown");
+        GameObject z = Enemies2.Enemy("Zeez", "ZeezWalkDown", 0.8f);
         z.AddComponent<SpriteMask>();
         GameObject snoring = Kit.Obj("Snoring", z.transform, new Vector3(0.3f, 0.5f, 0));
         Kit.Sprite(snoring);
@@ -189,19 +182,5 @@ public static class Enemies1
         if (g.GetComponent<NeezBehavior>() != null) return ""; // it turns every frame while over the player
         Animator a = g.GetComponent<Animator>() ?? (g.transform.childCount > 0 ? g.transform.GetChild(0).GetComponent<Animator>() : null);
         return a == null || !a.gameObject.activeSelf ? "" : " " + a.state;
-    }
-
-    static GameObject Enemy(string name, string tag, float size)
-    {
-        return Kit.Block(name, tag, 0, size, true);
-    }
-
-    // A particle burst that its asset ended after a while.
-    static GameObject Particle(string name, float seconds)
-    {
-        GameObject p = Kit.Prefab(name);
-        p.AddComponent<ParticleSystem>();
-        Host.Lifetime(p, seconds, true);
-        return p;
     }
 }

@@ -5,11 +5,11 @@ using UnityEngine;
 // and Grimmick in its dug grave. ScreenEnemies places them by name from Dungeon.Enemies.
 public static class Enemies2
 {
-    // A walker: tagged "Enemy" so touching it hurts the player, a 1x1 trigger, a sprite and its first clip.
-    static GameObject Enemy(string name, string clip)
+    // A walker: tagged "Enemy" so touching it hurts the player, a 1x1 trigger (unless sized), a sprite and its first clip if any.
+    internal static GameObject Enemy(string name, string clip, float size = 1f, string tag = "Enemy")
     {
-        GameObject e = Kit.Block(name, "Enemy", trigger: true);
-        Kit.Anim(e, clip);
+        GameObject e = Kit.Block(name, tag, 0, size, true);
+        if (clip != null) Kit.Anim(e, clip);
         return e;
     }
 
@@ -117,14 +117,14 @@ public static class Enemies2
         return grave;
     }
 
-    // One-shot effects: gone after their animation.
+    // One-shot effects: gone after their animation, or a particle burst that its asset ended after a while.
     [Prefab("EnemyPoof")] static GameObject EnemyPoof() { return Effect("EnemyPoof", 0.5f); }
     [Prefab("SandBurst")] static GameObject SandBurst() { return Effect("SandBurst", 0.5f); }
 
-    static GameObject Effect(string name, float seconds)
+    internal static GameObject Effect(string name, float seconds, bool particle = false)
     {
         GameObject fx = Kit.Prefab(name);
-        Kit.Sprite(fx);
+        if (particle) fx.AddComponent<ParticleSystem>(); else Kit.Sprite(fx);
         Host.Lifetime(fx, seconds, true);
         return fx;
     }

@@ -101,8 +101,6 @@ public static class Prefabs
     static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
     static Dictionary<string, MethodInfo> makers;
 
-    public static bool Has(string name) { return Makers().ContainsKey(name); }
-
     public static GameObject Get(string name)
     {
         if (built.TryGetValue(name, out GameObject g) && g != null) return g;

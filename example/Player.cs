@@ -156,18 +156,13 @@ public static class Player
     }
 
     // Tiles, as TestMovement reads them: walls block (layer 8), water blocks but a jump clears it (layer 9).
-    [Prefab("Wall")] static GameObject Wall() { return Tile("Wall", "Wall", 8, false); }
-    [Prefab("Water")] static GameObject Water() { return Tile("Water", "Water", 9, true); }
-    [Prefab("Quicksand")] static GameObject Quicksand() { return Tile("Quicksand", "Quicksand", 0, true); }
-    [Prefab("Ice")] static GameObject Ice() { return Tile("Ice", "Ice", 0, true); }
-    [Prefab("Crack")] static GameObject Crack() { return Tile("Crack", "Crack", 0, true); }
-    [Prefab("Grave")] static GameObject Grave() { return Tile("Grave", "Grave", 9, false); }
-    [Prefab("DugGrave")] static GameObject DugGrave() { return Tile("DugGrave", "Grave", 9, false); }
-
-    static GameObject Tile(string name, string tag, int layer, bool trigger)
-    {
-        return Kit.Block(name, tag, layer, 1f, trigger);
-    }
+    [Prefab("Wall")] static GameObject Wall() { return Kit.Block("Wall", "Wall", 8); }
+    [Prefab("Water")] static GameObject Water() { return Kit.Block("Water", "Water", 9, trigger: true); }
+    [Prefab("Quicksand")] static GameObject Quicksand() { return Kit.Block("Quicksand", "Quicksand", 0, trigger: true); }
+    [Prefab("Ice")] static GameObject Ice() { return Kit.Block("Ice", "Ice", 0, trigger: true); }
+    [Prefab("Crack")] static GameObject Crack() { return Kit.Block("Crack", "Crack", 0, trigger: true); }
+    [Prefab("Grave")] static GameObject Grave() { return Kit.Block("Grave", "Grave", 9); }
+    [Prefab("DugGrave")] static GameObject DugGrave() { return Kit.Block("DugGrave", "Grave", 9); }
 
     // Items, by ScreenItems' field names; the fairy's medals carry FireUpgrades.
     [Prefab("FireMedal")] static GameObject FireMedal() { return Item("FireMedal", false); }

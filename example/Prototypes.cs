@@ -90,19 +90,14 @@ public static class Prototypes
                 Zone(zones, $"Zone {z} Section {s}", zoneCols[z - 1] + s % 4, zoneRows[z - 1] + s / 4, "Biome Placement", "zoneNum", z, "sectionNum", s);
 
         Scenes.Describe.Add(() => $"ocean setup {overworld.GetOceanPlacement()}, forest zone {overworld.GetForestZone()}, desert zone {overworld.GetDesertZone()}");
-        Scenes.Describe.Add(() => "structures: " + string.Join(", ", Children(structures).Select(g => g.name.Replace("(Clone)", "") + " " + Cell(g))));
+        Scenes.Describe.Add(() => "structures: " + string.Join(", ", Bosses.Children(structures.transform).Select(g => g.name.Replace("(Clone)", "") + " " + Cell(g.gameObject))));
         Scenes.Describe.Add(() => $"river: {river.transform.childCount} screens from {Cell(river.transform.GetChild(0).gameObject)} to {Cell(river.transform.GetChild(river.transform.childCount - 1).gameObject)}");
         Scenes.Watch("zones", () =>
         {
-            var names = Children(zones).Select(g => g.name).ToArray();
+            var names = Bosses.Children(zones.transform).Select(g => g.name).ToArray();
             return $"{names.Count(n => !n.Contains("(Clone)"))} placeholders kept, {names.Count(n => n == "RG Forest(Clone)")} forest, "
                 + $"{names.Count(n => n == "RG Desert(Clone)")} desert, {names.Count(n => n == "RG Mountain(Clone)")} mountains";
         });
-    }
-
-    static GameObject[] Children(GameObject parent)
-    {
-        return Enumerable.Range(0, parent.transform.childCount).Select(i => parent.transform.GetChild(i).gameObject).ToArray();
     }
 
     // The overworld screen (x, y) an object sits on, as OverworldBuilder.UpdatePosition places it.
