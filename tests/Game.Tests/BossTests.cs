@@ -150,9 +150,7 @@ public class BossTests
         Vector3 way = walls.transform.position - room.transform.position, cam = Camera.main.transform.position;
         Play.Player.transform.position = room.transform.position + way * 0.6f;
         KeyCode key = System.Math.Abs(way.x) > System.Math.Abs(way.y) ? (way.x < 0 ? KeyCode.LeftArrow : KeyCode.RightArrow) : (way.y < 0 ? KeyCode.DownArrow : KeyCode.UpArrow);
-        Host.Press(key);
-        Play.Seconds(1f);
-        Host.Release(key);
+        Play.Hold(key, 1f);
         Play.Seconds(1f);
         Assert.Equal(cam, Camera.main.transform.position);
     }
@@ -185,5 +183,4 @@ public class BossTests
     }
 
     static AudioSource Music() { return Object.FindObjectOfType<MusicController>().GetComponent<AudioSource>(); }
-
 }
