@@ -50,7 +50,7 @@ public static class Bosses
     }
 
     // Papa's roar: a ring from his mouth (its position is the offset from the room's centre) that grows and fades;
-    // its Collider2D meets the player's (OnTriggerStay2D), its box is the knockback source.
+    // its trigger meets the player's box, its child's box is the knockback source.
     [Prefab("PapaRoar")]
     static GameObject PapaRoar()
     {
@@ -58,7 +58,7 @@ public static class Bosses
         roar.transform.position = new Vector3(0, 1.5f, 0);
         roar.transform.localScale = new Vector3(1, 0.6f, 1);
         Kit.Sprite(roar);
-        roar.AddComponent<Collider2D>().size = new Vector2(1.5f, 1.5f);
+        Kit.Box(roar, 1.5f, 1.5f, true);
         GameObject source = Kit.Obj("RoarCollider", roar.transform, roar.transform.position);
         Kit.Box(source);
         Kit.Add<RoarBehavior>(roar, "colliderObj", source);

@@ -113,7 +113,7 @@ public static class Dungeon
         Kit.Box(box, 9f, 1.5f, true);
         GameObject text = Kit.Obj("TutorialText", box.transform, box.transform.position);
         text.AddComponent<TextMesh>();
-        text.AddComponent<Renderer>();
+        text.AddComponent<MeshRenderer>();
         var borders = new[] { -4.5f, 4.5f }.Select(x => Kit.Obj("Border", box.transform, box.transform.position + new Vector3(x, 0, 0))).ToArray();
         foreach (GameObject border in borders) Kit.Sprite(border);
         Kit.Add<BetterTutorials>(box, "TutorialText", text, "BorderSprites", borders);

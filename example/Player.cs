@@ -114,7 +114,6 @@ public static class Player
     {
         GameObject p = Kit.Prefab("Player", "Player", 10); // layer 10: where Chilly and Diggit look for it
         Kit.Box(p, 0.6f, 0.6f);
-        p.AddComponent<Collider2D>().size = new Vector2(0.6f, 0.6f); // what Papa's roar meets (OnTriggerStay2D)
         Transform t = p.transform;
         GameObject sprite = Kit.Obj("PlayerSprite", t);
         Kit.Sprite(sprite);

@@ -179,7 +179,7 @@ public static class Town
         GameObject house = Kit.Block("BeeHouse", "Wall", 8, 1f);
         GameObject sign = Kit.Obj("BeeSign", house.transform, new Vector3(0, -0.7f, 0));
         sign.AddComponent<TextMesh>().text = "Bees";
-        sign.AddComponent<Renderer>();
+        sign.AddComponent<MeshRenderer>();
         house.AddComponent<BeeHouseTracker>();
         Kit.Add<TextSortingLayer>(house, "TextObj", new[] { sign });
         return house;

@@ -60,7 +60,7 @@ public class MapBuilder : MonoBehaviour
         mapBuilder = this;
 
         // Spawn the starting point of the game.
-        Instantiate(StartLocation, new Vector2(Random.Range(1, mapWidth), Random.Range(1, mapHeight)), transform.rotation);
+        Instantiate(StartLocation, new Vector2(Random.Range(1, mapWidth + 1), Random.Range(1, mapHeight + 1)), transform.rotation);
 
         // Until the builder has passed the last row...
         while (curY <= mapHeight)

@@ -32,7 +32,7 @@ public class BluePoogProjectile : MonoBehaviour
         {
             Destroy(this.gameObject);
         }
-        if (transform.parent.position.x - 1.3 != camTransform.position.x && transform.parent.position.y != camTransform.position.y)
+        if (transform.parent.position.x - 1.3f != camTransform.position.x && transform.parent.position.y != camTransform.position.y)
         {
             Destroy(this.gameObject);
         }

@@ -23,7 +23,7 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
     }
 
-    public class Renderer : Component
+    public abstract class Renderer : Component
     {
         public bool enabled { get => enabledFlag; set => enabledFlag = value; }
         public string sortingLayerName = "Default";
@@ -37,6 +37,7 @@ namespace UnityEngine
         public Sprite sprite;
     }
     public class SpriteMask : Renderer { public Sprite sprite; }
+    public class MeshRenderer : Renderer { } // what draws a TextMesh (a host part: no script names it)
     public class TextMesh : Component
     {
         public string text = "";

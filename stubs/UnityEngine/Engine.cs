@@ -23,7 +23,7 @@ namespace UnityEngine
         {
             components.Add(c);
             if (c is MonoBehaviour mb) behaviours.Add(mb);
-            if (c is Animator || c is AudioSource || c is Collider2D) ticking.Add(c);
+            if (c is Animator || c is AudioSource) ticking.Add(c);
             if (c is Collider col) colliders.Add(col);
         }
 

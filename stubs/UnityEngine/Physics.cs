@@ -26,18 +26,6 @@ namespace UnityEngine
         }
     }
 
-    public class Collider2D : Behaviour
-    {
-        public Vector2 size = new Vector2(1, 1);
-        internal bool Bounds(out Vector2 min, out Vector2 max)
-        {
-            Vector3 s = transform.LossyScale, p = transform.position;
-            float hx = Math.Abs(size.x * s.x) / 2, hy = Math.Abs(size.y * s.y) / 2;
-            min = new Vector2(p.x - hx, p.y - hy); max = new Vector2(p.x + hx, p.y + hy);
-            return true;
-        }
-    }
-
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
@@ -131,7 +119,7 @@ namespace UnityEngine
             return amin.x <= bmax.x + Touch && bmin.x <= amax.x + Touch && amin.y <= bmax.y + Touch && bmin.y <= amax.y + Touch;
         }
 
-        // Enter, Stay and Exit for overlapping pairs of which one is a trigger; Stay2D for overlapping Collider2D pairs.
+        // Enter, Stay and Exit for overlapping pairs of which one is a trigger.
         internal static void TriggerPass()
         {
             var boxes = Boxes(~0);
@@ -168,16 +156,6 @@ namespace UnityEngine
             foreach (var (a, b) in old)
                 if (!now.Contains((a, b)) && !a.destroyed && !b.destroyed && a.gameObject.Live && b.gameObject.Live)
                 { Send(a, b, "OnTriggerExit"); Send(b, a, "OnTriggerExit"); }
-
-            var twos = new List<Collider2D>();
-            foreach (Component c in Engine.ticking) if (c is Collider2D c2 && !c2.destroyed && c2.enabledFlag && c2.gameObject.Live) twos.Add(c2);
-            for (int i = 0; i < twos.Count; i++)
-                for (int j = i + 1; j < twos.Count; j++)
-                {
-                    twos[i].Bounds(out var amin, out var amax); twos[j].Bounds(out var bmin, out var bmax);
-                    if (twos[i].gameObject == twos[j].gameObject || !Overlap(amin, amax, bmin, bmax)) continue;
-                    Send(twos[i], twos[j], "OnTriggerStay2D"); Send(twos[j], twos[i], "OnTriggerStay2D");
-                }
         }
 
         static IEnumerable<(int, int)> Cells(Vector2 min, Vector2 max)

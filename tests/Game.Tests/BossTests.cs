@@ -80,6 +80,11 @@ public class BossTests
         Assert.False(jack.activeSelf);
         Defeated(room, win);
         Assert.True(Play.Part(room, "JackPuddle").transform.localScale.x < 6); // the puddle shrinks away
+
+        // A Grim-Jack switched on again bites anew.
+        grim1.SetActive(true);
+        Play.Until(() => grim1.GetComponent<Animator>().state == "JackBiting", 100);
+        Play.Clean();
     }
 
     [Fact]

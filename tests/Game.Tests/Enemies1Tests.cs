@@ -135,6 +135,10 @@ public class Enemies1Tests
         Play.Breathe(0.05f);
         Assert.True(lefty.transform.GetChild(0).GetComponent<AudioSource>().isPlaying);
         Assert.Equal(Color.white, lefty.GetComponent<SpriteRenderer>().color);
+        // A fireball at its side hurts it, though its angle reads back a hair off the quarter turn.
+        Object.Instantiate(Prefabs.Get("Fireball"), lefty.transform.position, Quaternion.Euler(0, 0, 90.01f));
+        Host.Frame();
+        Assert.NotEqual(Color.white, lefty.GetComponent<SpriteRenderer>().color);
         Play.Until(() => State(lefty) == "LeftyRight", 150);
         Assert.Equal(-2f, At(lefty).y, 1);
         Play.Clean();

@@ -7,6 +7,16 @@ public class Enemies2Tests
 {
     static UIScript UI => Object.FindObjectOfType<UIScript>();
 
+    // The camera goes a screen away and back, as the player leaves the screen and comes back.
+    static void Revisit()
+    {
+        Transform cam = Camera.main.transform;
+        cam.position += new Vector3(17, 0, 0);
+        Host.Frame();
+        cam.position -= new Vector3(17, 0, 0);
+        Host.Frame();
+    }
+
     [Fact]
     public void PoogWalksOneToThreeTilesAtATimeAndStopsAtWaterAndWalls()
     {
@@ -44,12 +54,7 @@ public class Enemies2Tests
         Assert.False(poog.activeSelf);
         Assert.NotNull(Play.Find("EnemyPoof(Clone)"));
         Play.Seconds(1f);
-
-        Transform cam = Camera.main.transform;
-        cam.position += new Vector3(17, 0, 0);
-        Host.Frame();
-        cam.position -= new Vector3(17, 0, 0);
-        Host.Frame();
+        Revisit();
         Assert.True(poog.activeSelf);
         Play.Clean();
     }
@@ -185,6 +190,12 @@ public class Enemies2Tests
         Assert.Equal("GoldFiskDive", anim.state);
         Play.Until(() => !rend.enabled, 70);
         Assert.Equal(at, fish.transform.position);
+
+        // Sent off mid-attack by a screen change, it comes back hidden and surfaces before it shoots again.
+        Play.Until(() => box.enabled, 300);
+        Revisit();
+        Play.Until(() => rend.enabled || Object.FindObjectOfType<BluePoogProjectile>() != null, 300);
+        Assert.Null(Object.FindObjectOfType<BluePoogProjectile>());
         Play.Clean();
     }
 

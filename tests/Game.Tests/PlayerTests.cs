@@ -106,7 +106,16 @@ public class PlayerTests
         Assert.True(Spot.x > 2.8f);
         Assert.Equal(6, UI.GetHealth());
 
-        GameObject grave = Play.Spawn("DugGrave", 4, 0);
+        // Pain hurts a jumping dragon once, not at each step it stays over it.
+        GameObject pain = Kit.Obj("Pain", null, Me.transform.position + new Vector3(1, 0, 0));
+        Kit.Box(pain, 1f, 1f, true);
+        Play.Tap(KeyCode.Z);
+        Play.Seconds(0.5f);
+        Assert.Equal(5, UI.GetHealth());
+        Object.Destroy(pain);
+        Play.Seconds(1f);
+
+        GameObject grave = Play.Spawn("DugGrave", Spot.x + 1, 0);
         Play.Tap(KeyCode.Z);
         Play.Seconds(0.3f);
         Assert.True(Me.IsInGrave());
@@ -149,15 +158,18 @@ public class PlayerTests
         Play.Seconds(2.2f);
         Assert.Equal((entrance, 5), (Me.transform.position, UI.GetHealth()));
 
-        Play.Spawn("Water", 2, 0);
-        Play.Spawn("Water", 3, 0);
+        // Two rows of water, and the dragon between rows: it falls into two tiles, and drowns as long as in one.
+        foreach (var (x, y) in new[] { (2, 0), (3, 0), (2, -1), (3, -1) }) Play.Spawn("Water", x, y);
         Give("WaterMedal");
+        Play.Hold(KeyCode.DownArrow, 0.1f);
         Play.Hold(KeyCode.RightArrow, 0.6f);
         Vector3 edge = Me.transform.position;
         Play.Tap(KeyCode.Z);
         Play.Seconds(0.6f);
         Assert.Equal(0f, Me.transform.GetChild(0).GetComponent<SpriteRenderer>().color.a);
-        Play.Seconds(1.5f);
+        Play.Seconds(1.2f);
+        Assert.Equal(0f, Me.transform.GetChild(0).GetComponent<SpriteRenderer>().color.a);
+        Play.Seconds(0.3f);
         Assert.Equal(edge, Me.transform.position);
         Assert.Equal(4, UI.GetHealth());
         Assert.True(Me.IsInvuln());
@@ -248,6 +260,7 @@ public class PlayerTests
         Play.Tap(KeyCode.S);
         Play.Tap(KeyCode.Space);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Assert.False(AudioListener.pause);
         Play.Clean();
     }
 

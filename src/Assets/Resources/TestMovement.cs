@@ -419,7 +419,8 @@ public class TestMovement : MonoBehaviour
             
             if(WaterList.Count > 0)
             {
-                for(int i = 0; i < WaterList.Count; i++)
+                bool drownCounted = false; //the drown timer counts once a frame, however many water tiles are near
+                for(int i = WaterList.Count - 1; i >= 0; i--)
                 {
                     float xRelation = transform.position.x - WaterList[i].transform.position.x;
                     float yRelation = transform.position.y - WaterList[i].transform.position.y;
@@ -464,10 +465,12 @@ public class TestMovement : MonoBehaviour
                                 }
                                 allowMove = false;
                                 drownTimer = drownLength;
+                                drownCounted = true;
                                 dragonRend.color = new Color(1f, 1f, 1f, 0f);
                                 PlayerShadow.SetActive(true);
                             }
-                        } else {
+                        } else if(drownCounted == false) {
+                            drownCounted = true;
                             drownTimer -= Time.deltaTime;
 
                             if(drownTimer <= 0f)
@@ -931,7 +934,7 @@ public class TestMovement : MonoBehaviour
         if(other.CompareTag("Enemy") && knockbackDir == "none" && jumping == "false" && IsInGrave() == false && drownTimer <= 0)
         {
             GetHurt(other);
-        } else if(jumping != "false" && other.name == "Pain")
+        } else if(jumping != "false" && other.name == "Pain" && knockbackDir == "none")
         {
             GetHurt(other);
         }

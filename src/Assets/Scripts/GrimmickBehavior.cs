@@ -35,6 +35,7 @@ public class GrimmickBehavior : MonoBehaviour
         }
         else 
         {
+            gameObject.SetActive(false);
             Destroy(gameObject);
         }
     }

@@ -172,7 +172,7 @@ public class LeftyBehavior : MonoBehaviour
 
       if(other.CompareTag("DragonProjectile"))
       {
-          if(other.transform.rotation.eulerAngles.z == 0 && direction != "Up" || other.transform.rotation.eulerAngles.z == 90 && direction != "Left" || other.transform.rotation.eulerAngles.z == 180 && direction != "Down" || other.transform.rotation.eulerAngles.z == 270 && direction != "Right")
+          if(Mathf.Round(other.transform.rotation.eulerAngles.z) == 0 && direction != "Up" || Mathf.Round(other.transform.rotation.eulerAngles.z) == 90 && direction != "Left" || Mathf.Round(other.transform.rotation.eulerAngles.z) == 180 && direction != "Down" || Mathf.Round(other.transform.rotation.eulerAngles.z) == 270 && direction != "Right")
           {
               if(invulnTimer <= 0)
               {

@@ -58,6 +58,7 @@ public class PauseMenu : MonoBehaviour
             else if (cursorPos == 1)
             {
                 Time.timeScale = 1;
+                AudioListener.pause = false;
                 if (ProgressManager.Instance.gameObject != null)
                 {
                     Destroy(ProgressManager.Instance.gameObject);
@@ -67,6 +68,7 @@ public class PauseMenu : MonoBehaviour
             else if (cursorPos == 2)
             {
                 Time.timeScale = 1;
+                AudioListener.pause = false;
                 if (ProgressManager.Instance.gameObject != null)
                 {
                     Destroy(ProgressManager.Instance.gameObject);

@@ -22,7 +22,7 @@ public class RoarBehavior : MonoBehaviour {
 		}
 		transform.localScale = new Vector3(curScale, curScale * 0.6f, transform.localScale.z);
 	}
-	void OnTriggerStay2D(Collider2D other){
+	void OnTriggerStay(Collider other){
 		if(other.CompareTag("Player")){
 			playerScript.RoarCheck(roarCollider);
 		}

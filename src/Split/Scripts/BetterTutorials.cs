@@ -330,7 +330,7 @@ public class BetterTutorials : MonoBehaviour {
         }
     }
     private void OnTriggerStay(Collider other) {
-        if (other.CompareTag("Enemy") || other.CompareTag("Player") && enemyOverlap <= 0) {
+        if ((other.CompareTag("Enemy") || other.CompareTag("Player")) && enemyOverlap <= 0) {
             enemyOverlap = 1;
         }
     }

@@ -39,6 +39,7 @@ public class BossFinno : MonoBehaviour {
 
     private void OnEnable() {
         finnoAnim.Play("GoldFiskDive");
+        curState = "Hidden";
         finnoRend.enabled = false;
         finnoCollider.enabled = false;
         finnoCurHealth = finnoMaxHealth;

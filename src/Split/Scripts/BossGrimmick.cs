@@ -46,6 +46,7 @@ public class BossGrimmick : MonoBehaviour {
         wakingTimer = wakingLength;
         bitingTimer = bitingLength;
         playerStartPos = PlayerObj.position;
+        curCycle = 0;
     }
     private void Update() {
         HitBoxManager();

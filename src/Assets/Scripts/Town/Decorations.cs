@@ -33,7 +33,10 @@ public class Decorations : MonoBehaviour
                 }
                 else
                 {
-                    itemScript.DropHeart(this.gameObject);
+                    if (canDropHeart == true)
+                    {
+                        itemScript.DropHeart(this.gameObject);
+                    }
                     Destroy(this.gameObject);
                 }
             }

@@ -8,7 +8,7 @@ public class LavaBubble : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        float randomNum = Random.Range(0, 20);
+        float randomNum = Random.Range(0f, 20f);
 
         if(randomNum < 5f)
         {

@@ -290,7 +290,7 @@ public class EyemottBehavior : MonoBehaviour
             }
             else if (other.CompareTag("DragonProjectile"))
             {
-                if ((other.transform.eulerAngles.z == 0 && direction[curDirection] == "Down") || (other.transform.eulerAngles.z == 90 && direction[curDirection] == "Right") || (other.transform.eulerAngles.z == 180 && direction[curDirection] == "Up") || (other.transform.eulerAngles.z == 270 && direction[curDirection] == "Left"))
+                if ((Mathf.Round(other.transform.eulerAngles.z) == 0 && direction[curDirection] == "Down") || (Mathf.Round(other.transform.eulerAngles.z) == 90 && direction[curDirection] == "Right") || (Mathf.Round(other.transform.eulerAngles.z) == 180 && direction[curDirection] == "Up") || (Mathf.Round(other.transform.eulerAngles.z) == 270 && direction[curDirection] == "Left"))
                 {
                     shieldAudio.Play();
                 }
