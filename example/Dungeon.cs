@@ -84,7 +84,7 @@ public static class Dungeon
             "        " + string.Join(" | ", Enumerable.Range(0, 4).Select(col => Describe(map, Convert(row * 4 + col)))))));
         Scenes.Watch("camera on screen", () => ScreenAt(cam.transform.position + new Vector3(1.3f, 0, 0)));
         Scenes.Watch("player at screen", () => ScreenAt(player.transform.position));
-        Enemies1.Watch();
+        EnemyPrefabs.Watch();
         Town.Watch();
         Scenes.Watch("level", () => ProgressManager.Instance == null ? "-" : ProgressManager.Instance.CurrentLevel().ToString());
         Bosses.Watch();

@@ -1,15 +1,15 @@
 using System.Linq;
 using UnityEngine;
 
-// Enemies, part 1: the prefabs ScreenEnemies spawns from a layout pixel by name (Bandit, Goop, Lanternal, Lefty,
+// The enemy prefabs ScreenEnemies spawns from a layout pixel by name (Bandit, Goop, Lanternal, Lefty,
 // Locke, Magnal, Neez, Rot, Zeez), Magnal's Meteor, Papa's Snooz and the two pieces of Jack's intro.
 // Each root sits at the prefab's origin, so it lands on its pixel's tile; "Enemy" on a root hurts the player on contact.
-public static class Enemies1
+public static partial class EnemyPrefabs
 {
     [Prefab("Bandit")]
     static GameObject Bandit()
     {
-        GameObject b = Enemies2.Enemy("Bandit", null, 0.8f);
+        GameObject b = Enemy("Bandit", null, 0.8f);
         GameObject sprite = Kit.Obj("BanditSprite", b.transform);
         Kit.Sprite(sprite);
         Kit.Anim(sprite, "BanditDownRightStand");
@@ -22,10 +22,10 @@ public static class Enemies1
     [Prefab("Goop")]
     static GameObject Goop()
     {
-        GameObject small = Enemies2.Enemy("smallGoop", null, 0.5f);
+        GameObject small = Enemy("smallGoop", null, 0.5f);
         small.transform.localScale = new Vector3(0.6f, 0.6f, 1);
         Kit.Add<GoopBehavior>(small, "isSmall", true, "DeathFX", Prefabs.Get("ExplosionSFX"));
-        GameObject g = Enemies2.Enemy("Goop", null, 0.8f);
+        GameObject g = Enemy("Goop", null, 0.8f);
         Kit.Add<GoopBehavior>(g, "smallGoop", small, "DeathFX", Prefabs.Get("ExplosionSFX"));
         return g;
     }
@@ -34,13 +34,13 @@ public static class Enemies1
     [Prefab("Lanternal")]
     static GameObject Lanternal()
     {
-        GameObject l = Enemies2.Enemy("Lanternal", null, 0.8f, "Untagged");
+        GameObject l = Enemy("Lanternal", null, 0.8f, "Untagged");
         GameObject sprite = Kit.Obj("LanternalSprite", l.transform);
         Kit.Sprite(sprite);
         Kit.Anim(sprite, "HoodedRight");
         Kit.Box(sprite, 0.8f, 0.8f, true);
         Kit.Add<LanternalBehavior>(l, "LanternalSprite", sprite,
-            "teleParticleA", Enemies2.Effect("TeleportParticleA", 0.5f, true), "teleParticleB", Enemies2.Effect("TeleportParticleB", 1f, true));
+            "teleParticleA", Effect("TeleportParticleA", 0.5f, true), "teleParticleB", Effect("TeleportParticleB", 1f, true));
         return l;
     }
 
@@ -70,7 +70,7 @@ public static class Enemies1
     [Prefab("Lefty")]
     static GameObject Lefty()
     {
-        GameObject l = Enemies2.Enemy("Lefty", "LeftyLeft", 0.8f);
+        GameObject l = Enemy("Lefty", "LeftyLeft", 0.8f);
         GameObject shell = Kit.Obj("ShellAudioPlayer", l.transform);
         Kit.Sound(shell, "ShellBlock", 0.3f);
         Kit.Add<LeftyBehavior>(l, "ShellAudioPlayer", shell, "DeathFX", Prefabs.Get("ExplosionSFX"));
@@ -81,7 +81,7 @@ public static class Enemies1
     [Prefab("Locke")]
     static GameObject Locke()
     {
-        GameObject l = Enemies2.Enemy("Locke", "LockeFly", 0.8f, "Untagged");
+        GameObject l = Enemy("Locke", "LockeFly", 0.8f, "Untagged");
         l.GetComponent<BoxCollider>().center = new Vector3(0, -0.0625f, 0);
         GameObject shadow = Kit.Obj("LockeShadow", l.transform, new Vector3(0, 0, 0.05f));
         Kit.Sprite(shadow);
@@ -92,7 +92,7 @@ public static class Enemies1
     [Prefab("Magnal")]
     static GameObject Magnal()
     {
-        GameObject m = Enemies2.Enemy("Magnal", "MagnalIdle", 0.8f);
+        GameObject m = Enemy("Magnal", "MagnalIdle", 0.8f);
         Kit.Add<MagnalBehavior>(m, "Projectile", Prefabs.Get("Meteor"));
         return m;
     }
@@ -116,7 +116,7 @@ public static class Enemies1
     [Prefab("Neez")]
     static GameObject Neez()
     {
-        GameObject n = Enemies2.Enemy("Neez", "FlyRight", 0.6f);
+        GameObject n = Enemy("Neez", "FlyRight", 0.6f);
         Kit.Add<NeezBehavior>(n, "speed", 1.5f, "DeathFX", Prefabs.Get("ExplosionSFX"));
         return n;
     }
@@ -125,7 +125,7 @@ public static class Enemies1
     [Prefab("Rot")]
     static GameObject Rot()
     {
-        GameObject r = Enemies2.Enemy("Rot", "RotSpin", 0.8f);
+        GameObject r = Enemy("Rot", "RotSpin", 0.8f);
         GameObject bounce = Kit.Obj("BounceObj", r.transform);
         Kit.Sound(bounce, "RotBounce", 0.3f);
         GameObject splash = Kit.Obj("WaterSplash", r.transform);
@@ -142,7 +142,7 @@ public static class Enemies1
     [Prefab("Snooz")]
     static GameObject Snooz()
     {
-        GameObject s = Enemies2.Enemy("Snooz", "SnoozWalkDown", 0.8f);
+        GameObject s = Enemy("Snooz", "SnoozWalkDown", 0.8f);
         Kit.Add<SnoozBehavior>(s, "respawnPoints", new[] { new Vector2(-5, 3), new Vector2(5, 3) }, "DeathFX", Prefabs.Get("ExplosionSFX"));
         return s;
     }
@@ -151,7 +151,7 @@ public static class Enemies1
     [Prefab("Zeez")]
     static GameObject Zeez()
     {
-        GameObject z = Enemies2.Enemy("Zeez", "ZeezWalkDown", 0.8f);
+        GameObject z = Enemy("Zeez", "ZeezWalkDown", 0.8f);
         z.AddComponent<SpriteMask>();
         GameObject snoring = Kit.Obj("Snoring", z.transform, new Vector3(0.3f, 0.5f, 0));
         Kit.Sprite(snoring);

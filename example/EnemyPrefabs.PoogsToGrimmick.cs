@@ -1,9 +1,9 @@
 using System.Linq;
 using UnityEngine;
 
-// Enemies, part 2: the Poogs (Poog, Diggit, Blue Poog), Chilly, the fish (Finno, BossFinno), Eyemott, Airmaster,
+// The enemy prefabs of the Poogs (Poog, Diggit, Blue Poog), Chilly, the fish (Finno, BossFinno), Eyemott, Airmaster,
 // and Grimmick in its dug grave. ScreenEnemies places them by name from Dungeon.Enemies.
-public static class Enemies2
+public static partial class EnemyPrefabs
 {
     // A walker: tagged "Enemy" so touching it hurts the player, a 1x1 trigger (unless sized), a sprite and its first clip if any.
     internal static GameObject Enemy(string name, string clip, float size = 1f, string tag = "Enemy")

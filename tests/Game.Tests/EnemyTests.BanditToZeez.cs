@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Enemies, part 1: each placed as ScreenEnemies places it, on the spawn screen (tiles cleared) with the player at its
+// Each enemy placed as ScreenEnemies places it, on the spawn screen (tiles cleared) with the player at its
 // centre facing down, so a breath of fire (Space) covers the tile below the player.
-public class Enemies1Tests
+public partial class EnemyTests
 {
     static UIScript UI => Object.FindObjectOfType<UIScript>();
     static Vector3 At(GameObject g) => g.transform.position - Play.ScreenCentre;

@@ -2,11 +2,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Enemies, part 2: each placed on the camera's screen with the player, as ScreenEnemies places it.
-public class Enemies2Tests
+// Each enemy placed on the camera's screen with the player, as ScreenEnemies places it.
+public partial class EnemyTests
 {
-    static UIScript UI => Object.FindObjectOfType<UIScript>();
-
     // The camera goes a screen away and back, as the player leaves the screen and comes back.
     static void Revisit()
     {
