@@ -250,10 +250,10 @@ public class MegaMac : MonoBehaviour
                 prevDestination = nextDestination;
                 Vector2 playerPos = playerTransform.position;
                 Vector2 pastPos = transform.position;
-                float maxDistance = Vector2.Distance(playerPos, pastPos);
-                if (maxDistance <= maxJumpDistance)
+                float playerDistance = Vector2.Distance(playerPos, pastPos);
+                if (playerDistance <= maxJumpDistance)
                 {
-                    jumpVector = Vector3.Normalize(playerTransform.position - transform.position) * maxDistance;
+                    jumpVector = Vector3.Normalize(playerTransform.position - transform.position) * playerDistance;
                 }
                 else
                 {

@@ -87,12 +87,12 @@ public class PoogBehavior : MonoBehaviour
         if (invulnTimer > 0)
         {
             invulnTimer -= Time.deltaTime;
-            float num = (invulnTimer / invulnLength) * 2.0f;
-            if (num > 1)
+            float flashValue = (invulnTimer / invulnLength) * 2.0f;
+            if (flashValue > 1)
             {
-                num = 2.0f - num;
+                flashValue = 2.0f - flashValue;
             }
-            enemyRend.color = Color.Lerp(Color.white, Color.red, num);
+            enemyRend.color = Color.Lerp(Color.white, Color.red, flashValue);
             
         }
         else if (!(invulnTimer == 0)) 

@@ -117,13 +117,13 @@ public class BluePoogBehavior : MonoBehaviour
         {
             invulnTimer -= Time.deltaTime;
 
-            float screenPercent = invulnTimer / invulnLength * 2;
-            if (screenPercent > 1f)
+            float flashValue = invulnTimer / invulnLength * 2;
+            if (flashValue > 1f)
             {
-                screenPercent = 2 - screenPercent;
+                flashValue = 2 - flashValue;
             }
 
-            enemyRend.color = Color.Lerp(Color.white, Color.red, screenPercent);
+            enemyRend.color = Color.Lerp(Color.white, Color.red, flashValue);
         }
         else if (invulnTimer != 0f)
         {

@@ -207,16 +207,16 @@ public class GoopBehavior : MonoBehaviour
                     }
 
                     Vector2 position2d = transform.position;
-                    Vector3 randPosition = new Vector3(position2d.x, position2d.y, smallGoop.transform.position.z);
+                    Vector3 spawnPosition = new Vector3(position2d.x, position2d.y, smallGoop.transform.position.z);
 
                     if(randDirection != "Null") 
                     {
-                        GameObject newGoop = Instantiate(smallGoop, randPosition, smallGoop.transform.rotation);
+                        GameObject newGoop = Instantiate(smallGoop, spawnPosition, smallGoop.transform.rotation);
                         newGoop.GetComponent<GoopBehavior>().SpawnDirection(randDirection);
                     }
                     if(randDirection2 != "Null") 
                     {
-                        GameObject newGoop = Instantiate(smallGoop, randPosition, smallGoop.transform.rotation);
+                        GameObject newGoop = Instantiate(smallGoop, spawnPosition, smallGoop.transform.rotation);
                         newGoop.GetComponent<GoopBehavior>().SpawnDirection(randDirection2);
                     }
                 }

@@ -212,15 +212,15 @@ public class EyemottBehavior : MonoBehaviour
             directionList.Add(1);
             directionList.Add(2);
             directionList.Add(3);
-            Vector2 playerPos = transform.position;
-            Vector2 objPos = player.transform.position;
-            float distanceX = objPos.x - playerPos.x;
-            float distanceY = objPos.y - playerPos.y;
-            float distanceToObj = Vector2.Distance(playerPos, objPos);
+            Vector2 objPos = transform.position;
+            Vector2 playerPos = player.transform.position;
+            float distanceX = playerPos.x - objPos.x;
+            float distanceY = playerPos.y - objPos.y;
+            float distanceToPlayer = Vector2.Distance(objPos, playerPos);
             if (transform.localPosition.x + distance > 7)
             {
                 directionList.Remove(0);
-            } else if (distanceToObj > AgroDistance)
+            } else if (distanceToPlayer > AgroDistance)
             {
                 if (distanceX > 0)
                 {
@@ -230,7 +230,7 @@ public class EyemottBehavior : MonoBehaviour
             if (transform.localPosition.x - distance < -7)
             {
                 directionList.Remove(1);
-            } else if (distanceToObj > AgroDistance)
+            } else if (distanceToPlayer > AgroDistance)
             {
                 if (distanceX < 0)
                 {
@@ -240,7 +240,7 @@ public class EyemottBehavior : MonoBehaviour
             if (transform.localPosition.y + distance > 4)
             {
                 directionList.Remove(2);
-            } else if (distanceToObj > AgroDistance)
+            } else if (distanceToPlayer > AgroDistance)
             {
                 if (distanceY > 0)
                 {
@@ -250,7 +250,7 @@ public class EyemottBehavior : MonoBehaviour
             if (transform.localPosition.y - distance < -4)
             {
                 directionList.Remove(3);
-            } else if (distanceToObj > AgroDistance)
+            } else if (distanceToPlayer > AgroDistance)
             {
                 if (distanceY < 0)
                 {
