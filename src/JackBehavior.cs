@@ -288,8 +288,7 @@ public class JackBehavior : MonoBehaviour
     {
         if (other.CompareTag("DragonFlame"))
         {
-            Vector3 savePos = transform.localPosition;
-            if (Mathf.Abs(savePos.x) > 0f || (curState == "Hover" && invincible == false))
+            if (Mathf.Abs(transform.localPosition.x) > 0f || (curState == "Hover" && invincible == false))
             {
 
                 if (!invincible)

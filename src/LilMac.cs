@@ -185,9 +185,8 @@ public class LilMac : MonoBehaviour
                 {
                     bool curPotentialX = false;
                     bool curPotentialY = false;
-                    Vector2 curDestination = potentialDestinations[i];
 
-                    if (curDestination.x < 0f)
+                    if (potentialDestinations[i].x < 0f)
                     {
                         curPotentialX = true;
                     }

@@ -360,8 +360,8 @@ public class TestMovement : MonoBehaviour
             if(CurGrave != null && inGrave == false)
             {
                 // Calculate how far along the path the object has travelled
-                Vector2 posA = (Vector2) graveJumpStartPos;
-                Vector2 posB = (Vector2) graveJumpEndPos;
+                Vector2 posA = graveJumpStartPos;
+                Vector2 posB = graveJumpEndPos;
                 float journeyDist = (Time.time - graveJumpStartTime) / Vector2.Distance(posA, posB) * moveSpeed;
 
                 // Set our position as a fraction of the distance between the markers

@@ -59,8 +59,7 @@ public class BossGrimmick : MonoBehaviour {
                 gameObject.SetActive(false);
             }
         } else {
-            AnimatorStateInfo stateInfo = objAnim.GetCurrentAnimatorStateInfo(0);
-            if (stateInfo.IsName("JackWaking")) {
+            if (objAnim.GetCurrentAnimatorStateInfo(0).IsName("JackWaking")) {
                 transform.position = PlayerObj.position + playerOffset;
                 if (!CollidersParent.activeSelf) {
                     CollidersParent.SetActive(true);

@@ -117,7 +117,7 @@ public class BanditBehavior : MonoBehaviour
 
         posTracking[2] = posTracking[1];
         posTracking[1] = posTracking[0];
-        posTracking[0] = (Vector2)transform.position;
+        posTracking[0] = transform.position;
 
         if (curState == "Idle")
         {
